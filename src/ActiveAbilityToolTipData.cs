@@ -1,0 +1,18 @@
+public class ActiveAbilityToolTipData : ToolTipDataBase 
+{
+  public AbilityDefinition AbilityData
+  {
+    get;
+    set;
+  }
+
+  protected override void OnStartImpl()
+  {
+    AbilityData = null;
+  }
+
+  public override bool CanActivateToolTip()
+  {
+    return AbilityData != null;
+  }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class BattleData_OnPlayerMechHealthReachesValueOutput : BattleData_CommonOutputBase {
+	
+	public enum ComparisonType
+	{
+		Percentage,
+		Value,
+	}
+	
+	[SerializeField] private ComparisonType healthComparisonType;
+	[SerializeField] private int mechHealthPercentage = 50;
+	[SerializeField]private int specificHealthAmount = 25;
+	[SerializeField] private IroncastMathUtils.ComparisonOperator healthComparisonOperator = IroncastMathUtils.ComparisonOperator.LessThanOrEqualTo;
+	
+	
+	public int MechHealthPercentage
+	{
+		get{ return mechHealthPercentage; }
+		set{ mechHealthPercentage = value; }
+	}
+	
+	public int SpecificHealthAmount
+	{
+		get{ return specificHealthAmount; }
+		set{ specificHealthAmount = value; }
+	}
+	
+	public ComparisonType HealthComparisonType
+	{
+		get{ return healthComparisonType; }
+		set{ healthComparisonType = value; }
+	}
+	
+	public IroncastMathUtils.ComparisonOperator HealthComparisonOperator
+	{
+		get{ return healthComparisonOperator; }
+		set{ healthComparisonOperator = value; }
+	}
+}

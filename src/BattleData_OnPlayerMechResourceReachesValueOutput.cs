@@ -1,0 +1,51 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class BattleData_OnPlayerMechResourceReachesValueOutput : BattleData_CommonOutputBase {
+	
+		
+	public enum ComparisonType
+	{
+		Percentage,
+		Value,
+	}
+	
+	[SerializeField] private MechData.MechResourceType resourceType;
+	[SerializeField] private ComparisonType resourceComparisonType;
+	[SerializeField] private int resourceAmountPercentage = 50;
+	[SerializeField] private int specificResourceAmount = 25;
+	[SerializeField] private IroncastMathUtils.ComparisonOperator resourceComparisonOperator = IroncastMathUtils.ComparisonOperator.LessThanOrEqualTo;
+	
+	
+	public MechData.MechResourceType ResourceType
+	{
+		get{ return resourceType; }
+		set{ resourceType = value; }
+	}
+	
+	public int ResourceAmountPercentage
+	{
+		get{ return resourceAmountPercentage; }
+		set{ resourceAmountPercentage = value; }
+	}
+	
+	public int SpecificResourceAmount
+	{
+		get{ return specificResourceAmount; }
+		set{ specificResourceAmount = value; }
+	}
+	
+	public ComparisonType ResourceComparisonType
+	{
+		get{ return resourceComparisonType; }
+		set{ resourceComparisonType = value; }
+	}
+	
+	public IroncastMathUtils.ComparisonOperator ResourceComparisonOperator
+	{
+		get{ return resourceComparisonOperator; }
+		set{ resourceComparisonOperator = value; }
+	}
+	
+}

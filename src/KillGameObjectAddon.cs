@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KillGameObjectAddon : MonoBehaviour {
+
+    public void KillGameObject() {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OnEnterBattleEvent : TorneroEventBase
+{
+
+    public OnEnterBattleEvent()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OnExitBattleEvent : TorneroEventBase
+{
+
+    public OnExitBattleEvent()
+    {
+    }
+}

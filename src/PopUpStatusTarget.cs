@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PopUpStatusTarget : MonoBehaviour
+{
+	public PopUpStatusManager.PopUpStatusTargetID TargetID;
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+
+[AbilityLogicEditorHelperAttribute("Active Abilities/Replace Random Node With Overdrive","Swaps out a random node for a overdrive node")]
+public class ReplaceRandomNodeWithOverdrive : AbilityLogicBase
+{
+	public ReplaceRandomNodeWithOverdrive()
+	{
+	}
+
+    protected override void OnAbilityInit()
+    {
+        
+    }
+
+    protected override void OnAbilityShutdown()
+    {
+        
+    }
+
+    protected override void OnAbilityActivated()
+    {
+        //Activate ability
+        SoundSettings.PlaySound("special_link_integration");
+        OwnerMatchGrid.ChangeNode(Random.Range(0, OwnerMatchGrid.GridSizeX), Random.Range(0, OwnerMatchGrid.GridSizeY), MatchGrid.NodeType.Overdrive);
+        DeactivateAbility();
+        
+    }
+
+    protected override void OnAbilityDeactivated()
+    {
+        //Deactivate Ability
+        
+    }
+
+    protected override bool CheckAbilityActivationConditions()
+    {
+        //return false if you don't want this ability to be avaliable
+        return (OwnerMatchGrid.GridState != MatchGrid.MatchGridState.ProcessingMatchedNodes);
+        
+    }
+
+    protected override void OnAbilityUpdate()
+    {
+        
+    }
+}

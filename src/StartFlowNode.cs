@@ -1,0 +1,59 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StartFlowNode : MissionFlowNodeBase
+{
+
+    #region Mission Flow Overrides
+
+    protected override void OnSetupBeforeMissionStartSpecific()
+    {
+        
+    }
+
+    public override void OnMissionStart()
+    {
+
+    }
+
+    public override void OnMissionEnd()
+    {
+
+    }
+
+    public override bool ShouldExecuteNodeInstantly()
+    {
+        return true;
+    }
+
+    public override void OnEnterNode(MissionFlowNodeBase previousNode)
+    {
+       
+
+
+    }
+
+    public override void OnExitNode(MissionFlowNodeBase nextNode)
+    {
+        
+    }
+
+    public override void UpdateNode()
+    {
+    }
+
+    public override bool CheckIfCanExitNode(out MissionFlowNodeOutputPoint outputPointToExitWithOut)
+    {
+        outputPointToExitWithOut = OutputPoints[0];
+
+        return true;
+    }
+
+    public override MissionFlowController.MissionResultState UpdateMissionStateFromNode(MissionFlowController.MissionResultState currentMissionState)
+    {
+        return currentMissionState;
+    }
+
+    #endregion
+
+}
