@@ -24,7 +24,7 @@ public class ArundelActiveAbility : AbilityLogicBase, IAbilityEffect_Mod_ShieldV
 
      protected override void OnAbilityInit()
      {
-        AbilityPS = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
+        AbilityPS = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
         AbilityPS.Clear(true);
         AbilityPS.Stop(true);
         Transform chassisMainParticleParentBone = GameUtils.FindChildOfTransformRecursive(OwnerWorldMech.transform, OwnerMechData.Mech_Chassis.ChassisMainParticleParentBone);

@@ -1715,7 +1715,7 @@ public class BattleFlowNode : MissionFlowNodeBase
 			this.TotalNumNodesGivingXPInMatch++;
 			int baseXP = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetXPForNodeMatchLength(this.TotalNumNodesGivingXPInMatch);
 
-			AbilityController.Instance.ApplyAbilityEffects_ApplyResourceGainedForNodeMatchModifiers(e.MatchGridEventOwner, NodeMatching_ResourceType.XP, ref baseXP, isDamageReduce: false);
+			AbilityController.Instance.ApplyAbilityEffects_ApplyResourceGainedForNodeMatchModifiers(e.MatchGridEventOwner, NodeMatching_ResourceType.XP, ref baseXP, false);
 			this.ParentController.XPEarnedFromMatches += baseXP;
 
 			if (PlayerCampaignData.Instance.CurrentActiveMissionDetails != null && !PlayerCampaignData.Instance.CurrentActiveMissionDetails.IsTutorialMission)
@@ -1739,7 +1739,7 @@ public class BattleFlowNode : MissionFlowNodeBase
 			this.TotalScrapNodesInCurrentMatch++;
 			int baseScrap = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetScrapForNodeMatchLength(this.TotalScrapNodesInCurrentMatch);
 
-			AbilityController.Instance.ApplyAbilityEffects_ApplyResourceGainedForNodeMatchModifiers(e.MatchGridEventOwner, NodeMatching_ResourceType.Scrap, ref baseScrap, isDamageReduce: false);
+			AbilityController.Instance.ApplyAbilityEffects_ApplyResourceGainedForNodeMatchModifiers(e.MatchGridEventOwner, NodeMatching_ResourceType.Scrap, ref baseScrap, false);
 			this.ParentController.ScrapEarnedFromMatches += baseScrap;
 		}
 	}

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using GameEnums;
 
 /// <summary>
 /// Master UI Controller that serves as the interface between the back and front-end code as well as calls updates on specific ui objects.

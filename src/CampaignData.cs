@@ -165,7 +165,7 @@ public class CampaignData
         return GetBundleIdsAndFilesFromCampaign(fileName, type).Select(kvp => kvp.Value);
     }
 
-    public IEnumerable<T> GetFilesFromCampaign<T >(string fileName) where T : UnityEngine.Object
+    public IEnumerable<T> GetFilesFromCampaign<T >(string fileName = null) where T : UnityEngine.Object
     {
         return GetFilesFromCampaign(fileName, typeof(T)).OfType<T>();
     }

@@ -85,7 +85,7 @@ public class DialogUI_CommanderSelectionUI : DialogUIBase
 		if (CurrentlySelectedCommander.CommanderSignaturePassiveAbility != null)
 		{
 			if (CurrentlySelectedCommander.CommanderSignaturePassiveAbility.AbilityType == AbilityDefinition.AbilityTypes.Passive && 
-			    CurrentlySelectedCommander.CommanderSignaturePassiveAbility.PassiveAbilitySubsystemRestriction == AbilityDefHelper.PassiveAbilitySubsystems.None)
+			    CurrentlySelectedCommander.CommanderSignaturePassiveAbility.PassiveAbilitySubsystemRestriction == AbilityDefinition.PassiveAbilitySubsystemRestrictions.NoRestriction)
 			{
 				SignatureAbilityIcon.Texture			= CurrentlySelectedCommander.CommanderSignaturePassiveAbility.AbilityIcon;
 				SignatureAbilityDescription.Text		= CurrentlySelectedCommander.CommanderSignaturePassiveAbility.AbilityDescription;

@@ -1,4 +1,3 @@
-using UWE;
 using UnityEngine;
 
 public class DialogUI_GlobalUnlockProgress : DialogUIBase
@@ -90,9 +89,9 @@ public class DialogUI_GlobalUnlockProgress : DialogUIBase
     this.CommanderIroncastIcon.IsVisible = false;
     this.ActiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
     this.PassiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
-    this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon((WeaponDefinition) null);
-    this.ShieldToolTipData.SetTooltipDataAsUnequippedShield((ShieldDefinition) null);
-    this.MovementToolTipData.SetTooltipDataAsUnequippedMovement((MovementDefinition) null);
+    this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon(null);
+    this.ShieldToolTipData.SetTooltipDataAsUnequippedShield(null);
+    this.MovementToolTipData.SetTooltipDataAsUnequippedMovement(null);
     int LevelForNextItem;
     GlobalUnlocks.UnlockItem nextUnlockItem = CampaignData.CurrentCampaign.CampaignGlobalUnlocks.GetNextUnlockItem(IroncastPersistentData.Instance.CurrentGlobalLevel, out LevelForNextItem);
     if (nextUnlockItem == null)

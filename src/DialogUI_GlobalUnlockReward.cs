@@ -1,4 +1,3 @@
-using UWE;
 using UnityEngine;
 
 public class DialogUI_GlobalUnlockReward : DialogUIBase
@@ -78,9 +77,9 @@ public class DialogUI_GlobalUnlockReward : DialogUIBase
     this.CommanderIroncastIcon.IsVisible = false;
     this.ActiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
     this.PassiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
-    this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon((WeaponDefinition) null);
-    this.ShieldToolTipData.SetTooltipDataAsUnequippedShield((ShieldDefinition) null);
-    this.MovementToolTipData.SetTooltipDataAsUnequippedMovement((MovementDefinition) null);
+    this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon(null);
+    this.ShieldToolTipData.SetTooltipDataAsUnequippedShield(null);
+    this.MovementToolTipData.SetTooltipDataAsUnequippedMovement(null);
     switch (this.ItemBeenUnlocked.ItemType)
     {
       case GlobalUnlocks.UnlockItem.UnlockItemType.WeaponSubsystem:

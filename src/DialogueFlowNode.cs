@@ -247,7 +247,7 @@ public class DialogueFlowNode : MissionFlowNodeBase
 			else
 			{
 				DialogueUIController.DialogueChoice currDialogueChoice = ParentController.DialogueUIController.CurrentDialogueChoice;
-				if (currDialogueChoice != DialogueUIController.DialogueChoice.None)
+				if (currDialogueChoice != DialogueUIController.DialogueChoice.NoChoiceMadeYet)
 				{
 					if (CurrentDialogueItemID != DialogueItems.Count - 1)
 					{

@@ -210,7 +210,7 @@ public class DialogueUIController : MonoBehaviour
         if (TypingLoopSoundResult != null)
         {
             TypingLoopSoundResult.ActingVariation.Stop(false);
-            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.LeftSide)
+            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
             {
                 SoundSettings.PlaySound(SoundSettings.GameSFX.DialogueOutgoingTextEnd);
             } else
@@ -224,7 +224,7 @@ public class DialogueUIController : MonoBehaviour
     {
         if (TypingLoopSoundResult == null)
         {
-            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.LeftSide)
+            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
             {
                 TypingLoopSoundResult = SoundSettings.PlaySound(SoundSettings.GameSFX.DialogueOutgoingTextLoop);
             }
@@ -450,7 +450,7 @@ public class DialogueUIController : MonoBehaviour
                     PlayTypingLoopSound();
 
                     // Set Background Images
-                    if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.LeftSide)
+                    if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
                     {
                         LeftPortrait.Color = new Color32(255, 255, 255, 255);
                         RightPortrait.Color = new Color32(125, 125, 125, 255);

@@ -91,7 +91,7 @@ public class HangerUITopBar : MonoBehaviour
 		if(ParentController.ScreenTransitionTimer > 0.0f)
 			return;
 
-		if(ParentController.CurrentlyOpenScreen == HangerUIController.ScreenType.CaravanScreen)
+		if(ParentController.CurrentlyOpenScreen == HangerUIController.ScreenType.MechScreen)
 		{
 			ParentController.DialogUIController.ShowGenericChoiceDialog_OKCancel(BackToTitleDialogTitleLocID, BackToTitleDialogMessageLocID, BackToTitleDialogOkTextLocID, BackToTitleDialogCancelLocID, SoundSettings.GameSFX.BackToTitleDialogue_Quit, SoundSettings.GameSFX.BackToTitleDialogue_CancelButton, BackDialogCallback);
 
@@ -104,7 +104,7 @@ public class HangerUITopBar : MonoBehaviour
 
 	void BackDialogCallback(DialogUI_GenericChoiceDialog.DialogChoice dialogChoice)
 	{
-		if(dialogChoice == DialogUI_GenericChoiceDialog.DialogChoice.Choice1)
+		if(dialogChoice == DialogUI_GenericChoiceDialog.DialogChoice.OK)
 		{
 			ParentController.TriggerAmbienceSoundFadeOut();
 

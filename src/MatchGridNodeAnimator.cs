@@ -226,7 +226,7 @@ public class MatchGridNodeAnimator : MonoBehaviour
 				PrevConsumedAnimationTimer = ConsumedAnimationTimer;
 
 				ConsumedAnimationTimer = Mathf.Max(ConsumedAnimationTimer - GlobalSystemsUpdater.ClampedDeltaTime * animationSpeed, 0.0f);
-				NodePercentageSize = Mathf.Max(0.8f * AnimationUtils.EaseInOutBack(ConsumedAnimationTimer), 0.0f);
+				NodePercentageSize = Mathf.Max(0.8f * AnimationUtils.EaseInOutBack(ConsumedAnimationTimer, 1.70158f), 0.0f);
 
 				if(NodeBeenSwapped)
 				{

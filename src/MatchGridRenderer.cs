@@ -179,7 +179,7 @@ public class MatchGridRenderer : MonoBehaviour
 
     private void UpdateMouseInput()
     {
-        if (MatchGrid.GridState != MatchGrid.MatchGridState.WaitForInput)
+        if (MatchGrid.GridState != MatchGrid.MatchGridState.MatchingNodes)
         {
             return;
         }
@@ -198,7 +198,7 @@ public class MatchGridRenderer : MonoBehaviour
             for (int y = 0; y < MatchGrid.GridSizeY; ++y)
             {
                 if (Nodes[x, y] != null &&
-                    Nodes[x, y].CurrentNodeState != MatchGridNodeAnimator.NodeState.Idle)
+                    Nodes[x, y].CurrentNodeState != MatchGridNodeAnimator.NodeState.Normal)
                 {
                     return;
                 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SharedTypes;
 using UnityEngine;
 
 [System.Serializable]

@@ -1211,7 +1211,7 @@ public class MissionFlowController : MonoBehaviour
 
     private void OnTurnStart(OnTurnStartEvent e)
     {
-        if (e.SideStartTurn != BattleController.Side.Player)
+        if (e.SideStartTurn != MechBattleController.IdOfMechInBattleEnum.PlayerMech)
         {
             return;
         }

@@ -48,7 +48,7 @@ public class BoostEvasionByFivePercent : AbilityLogicBase, IAbilityEffect_Mod_Ev
             return;
 
         //are we the first pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             //is the mech moving
             if (OwnerMechData.Mech_IsMechMoving)
@@ -109,7 +109,7 @@ public class BoostEvasionCritBy5Percent : AbilityLogicBase, IAbilityEffect_Mod_O
             return;
 
         //are we in the first pass?
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentOverdriveChance += 0.05f;
         }
@@ -268,7 +268,7 @@ public class ReduceMovementEnergyCostByOneIncreaseHeatByOne : AbilityLogicBase, 
             return;
 
         //are we the first pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentCoolantUsage += 1;
         }
@@ -289,7 +289,7 @@ public class ReduceMovementEnergyCostByOneIncreaseHeatByOne : AbilityLogicBase, 
             return;
 
         //are we the first pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentEnergyUsage -= 1;
         }

@@ -14,7 +14,7 @@ public class PembrokeActiveAbility : AbilityLogicBase, IAbilityEffect_Mod_Coolan
 
     protected override void OnAbilityInit()
     {
-        StopEffectPS = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
+        StopEffectPS = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
         StopEffectPS.Clear(true);
         StopEffectPS.Stop(true);
     }

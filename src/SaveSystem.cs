@@ -260,7 +260,7 @@ public class SaveSystem
                     using (var cs = new CryptoStream(encryptedMemStream, RMCrypto.CreateDecryptor(fileContents.Header.Checksum, IV), CryptoStreamMode.Read))
                     {
                         byte[] decryptedBytes = new byte[fileContents.EncryptedData.Length];
-                        cs.Read(decryptedBytes, 0, fileContents.EncryptedData.Length);
+                        cs.ReadAtLeast(decryptedBytes, fileContents.Header.DataLen, false);
 
                         // Just to make sure the decrypted data wasn't corrupted, hash the data and check it matches
                         byte[] completeData = decryptedBytes.Take(fileContents.Header.DataLen).ToArray();

@@ -17,8 +17,8 @@ public class SetBothPlayersShieldsToZero : AbilityLogicBase
 
     protected override void OnAbilityInit()
     {
-        PlayerEMPEffectPS = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
-        EnemyEMPEffectPS = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
+        PlayerEMPEffectPS = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
+        EnemyEMPEffectPS = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
 
         PlayerEMPEffectPS.Clear(true);
         PlayerEMPEffectPS.Stop(true);
@@ -74,13 +74,13 @@ public class SetBothPlayersShieldsToZero : AbilityLogicBase
 
         yield return new WaitForSeconds(0.5f);
 
-        if (OwnerMechData.ShieldSubsystem_ShieldType == SampleClassLibrary.ShieldTypeEnum.None)
+        if (OwnerMechData.ShieldSubsystem_ShieldType == ShieldSubsystemDefinition.ShieldType.EnergyShield)
         {
             OwnerMechData.Mech_CurrentShieldLevel = 0;
             OwnerMechData.ShieldSubsystem_NumTurnsSubsystemDisabled = 1;
         }
 
-        if (EnemyMechData.ShieldSubsystem_ShieldType == SampleClassLibrary.ShieldTypeEnum.None)
+        if (EnemyMechData.ShieldSubsystem_ShieldType == ShieldSubsystemDefinition.ShieldType.EnergyShield)
         {
             EnemyMechData.Mech_CurrentShieldLevel = 0;
             EnemyMechData.ShieldSubsystem_NumTurnsSubsystemDisabled = 2;

@@ -1,4 +1,3 @@
-using Data.Weapons_and_Actions;
 using System.Text;
 using UnityEngine;
 

@@ -101,7 +101,7 @@ public class BoostShieldCritBy5Percent : AbilityLogicBase, IAbilityEffect_Mod_Ov
             return;
 
         //are we in the first pass?
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentOverdriveChance += 0.05f;
         }
@@ -151,7 +151,7 @@ public class ReduceShieldEnergyCostByOneIncreaseHeatByOne : AbilityLogicBase, IA
             return;
 
         //are we the first pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentCoolantUsage += 1;
         }
@@ -169,7 +169,7 @@ public class ReduceShieldEnergyCostByOneIncreaseHeatByOne : AbilityLogicBase, IA
             return;
 
         //are we the first pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             currentEnergyUsage -= 1;
         }

@@ -16,8 +16,8 @@ public class Steal3CoolantFromEnemy : AbilityLogicBase
 
     protected override void OnAbilityInit()
     {
-        PlayerLeechEffect = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
-        EnemyLeechEffect = ((GameObject)Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[1])).GetComponent<ParticleSystem>();
+        PlayerLeechEffect = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[0])).GetComponent<ParticleSystem>();
+        EnemyLeechEffect = ((GameObject)GameObject.Instantiate(ParentAbilityDefinition.OtherCustomParticleEffect[1])).GetComponent<ParticleSystem>();
 
         PlayerLeechEffect.Clear(true);
         PlayerLeechEffect.Stop(true);

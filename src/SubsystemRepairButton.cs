@@ -181,7 +181,7 @@ public class SubsystemRepairButton : MonoBehaviour
     private void OnMechResourceChanged( OnMechResourceChangedEvent e )
     {
         // only listen to player's repair changes
-        if ( e.IdOfMechInBattle != MechData.MechInBattleID.Player )
+        if ( e.IdOfMechInBattle != MechBattleController.IdOfMechInBattleEnum.PlayerMech )
         {
             return;
         }

@@ -128,7 +128,7 @@ public class TutorialDialogueUIController : MonoBehaviour
             {
                 PlayTypingLoopSound();
 
-                if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.OutgoingDialogue)
+                if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
                 {
                     LeftPortrait.Color = new Color32(255, 255, 255, 255);
                     RightPortrait.Color = new Color32(125, 125, 125, 255);
@@ -271,7 +271,7 @@ public class TutorialDialogueUIController : MonoBehaviour
         {
             TypingLoopSoundResult.ActingVariation.Stop(false);
 
-            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.OutgoingDialogue)
+            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
             {
                 SoundSettings.PlaySound(SoundSettings.GameSFX.DialogueOutgoingTextEnd);
             }
@@ -287,7 +287,7 @@ public class TutorialDialogueUIController : MonoBehaviour
     {
         if (TypingLoopSoundResult == null)
         {
-            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.OutgoingDialogue)
+            if (CurrentDialogueSide == DialogueFlowNode.MissionDialogueItem.DialogueSide.Left)
             {
                 TypingLoopSoundResult = SoundSettings.PlaySound(SoundSettings.GameSFX.DialogueOutgoingTextLoop);
             }

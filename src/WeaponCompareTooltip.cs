@@ -73,7 +73,7 @@ public class WeaponCompareToolTip : ToolTipBase
         WeaponToolTipData WeaponInfo = (WeaponToolTipData)ToolTipData;
         #region set the potentialy new weapon
         // Set tool tips for potentially new gun, we need to show it with the relevant Rarity
-        if( WeaponInfo.WeaponSubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponRarityType.Common )
+        if( WeaponInfo.WeaponSubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponSubsystemRarity.Common )
         {
             UpdateNormalText( WeaponInfo.WeaponSubsystemForTooltip, NewItemCommonTooltip );
             UpdateWeaponResourceUsage( WeaponInfo.WeaponSubsystemForTooltip, NewItemCommonTooltip );
@@ -94,7 +94,7 @@ public class WeaponCompareToolTip : ToolTipBase
         #endregion
 
         #region Update Weapon A
-        if( WeaponInfo.EquippedWeaponASubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponRarityType.Common )
+        if( WeaponInfo.EquippedWeaponASubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponSubsystemRarity.Common )
         {
             UpdateNormalText( WeaponInfo.EquippedWeaponASubsystemForTooltip, CurrentlyEquippedACommonTooltip );
             UpdateWeaponResourceUsage( WeaponInfo.EquippedWeaponASubsystemForTooltip, CurrentlyEquippedACommonTooltip );
@@ -115,7 +115,7 @@ public class WeaponCompareToolTip : ToolTipBase
         #endregion
 
         #region Update Weapon B
-        if( WeaponInfo.EquippedWeaponBSubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponRarityType.Common )
+        if( WeaponInfo.EquippedWeaponBSubsystemForTooltip.WeaponRarity == WeaponSubsystemDefinition.WeaponSubsystemRarity.Common )
         {
             UpdateNormalText( WeaponInfo.EquippedWeaponBSubsystemForTooltip, CurrentlyEquippedBCommonTooltip );
             UpdateWeaponResourceUsage( WeaponInfo.EquippedWeaponBSubsystemForTooltip, CurrentlyEquippedBCommonTooltip );
@@ -276,11 +276,11 @@ public class WeaponCompareToolTip : ToolTipBase
         switch( weaponDef.WeaponType )
         {
             case WeaponSubsystemDefinition.WeaponSubsystemType.Energy:
-                toolTipItems.SystemType.Text = ( weaponDef.WeaponRarity == WeaponSubsystemDefinition.WeaponRarityType.Common ) ? CommonEnergyWeaponTypeLocID.GetLocalisedString() : RareEnergyWeaponTypeLocID.GetLocalisedString();
+                toolTipItems.SystemType.Text = ( weaponDef.WeaponRarity == WeaponSubsystemDefinition.WeaponSubsystemRarity.Common ) ? CommonEnergyWeaponTypeLocID.GetLocalisedString() : RareEnergyWeaponTypeLocID.GetLocalisedString();
                 break;
 
             case WeaponSubsystemDefinition.WeaponSubsystemType.Projectile:
-                toolTipItems.SystemType.Text = ( weaponDef.WeaponRarity == WeaponSubsystemDefinition.WeaponRarityType.Common ) ? CommonProjectileWeaponTypeLocID.GetLocalisedString() : RareProjectileWeaponTypeLocID.GetLocalisedString();
+                toolTipItems.SystemType.Text = ( weaponDef.WeaponRarity == WeaponSubsystemDefinition.WeaponSubsystemRarity.Common ) ? CommonProjectileWeaponTypeLocID.GetLocalisedString() : RareProjectileWeaponTypeLocID.GetLocalisedString();
                 break;
         }
         

@@ -45,7 +45,7 @@ public class AddsTenPercentOfDamageAsSplashDamage : AbilityLogicBase, IAbilityEf
             return;
 
         //in the primary firing pass
-        if (abilityFunctionPass == AbilityFunctionPass.FirstPass)
+        if (abilityFunctionPass == AbilityFunctionPass.AdditivePass)
         {
             int initialDamage = 0;
             //get what was subsystem was targeted

@@ -188,7 +188,7 @@ public class WorldViewSideController : MonoBehaviour
         WorldCamera.enabled = true;
 
         WorldShakeCameraComponent = WorldCamera.gameObject.AddComponent<ShakeCamera>();
-        WorldShakeCameraComponent.shakeGroup = isLeftWorldView ? ShakeManager.ShakeGroupID.WorldViewLeft : ShakeManager.ShakeGroupID.WorldViewRight;
+        WorldShakeCameraComponent.shakeGroup = isLeftWorldView ? ShakeManager.ShakeGroupID.PlayerView : ShakeManager.ShakeGroupID.EnemyView;
 
         WorldCameraOrignalLocalPos = WorldCamera.transform.localPosition;
     }

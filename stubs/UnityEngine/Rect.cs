@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine's Rect (the Unity engine is not here): x, y, width, height.
+namespace UnityEngine
+{
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+        public float xMax { get { return x + width; } }
+        public float yMin { get { return y; } }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine's Vector4 (the Unity engine is not here): four floats (shader parameters).
+namespace UnityEngine
+{
+    public struct Vector4
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    }
+}
