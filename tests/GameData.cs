@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,15 @@ using Xunit;
 /// The shipped data, loaded through the game's own loading code, as GameInit's pre-load work does
 static class GameData
 {
+    /// Saves go to a temporary folder, through what SaveSystem reads: LocalApplicationData is $XDG_DATA_HOME here
+    [ModuleInitializer]
+    internal static void UseTemporarySaveFolder()
+    {
+        string dataHome = Path.Combine(Path.GetTempPath(), "IroncastTests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataHome);
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+    }
+
     public static void LoadCampaign()
     {
         EngineLoop.Reset();
