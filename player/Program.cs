@@ -44,14 +44,7 @@ public static class Player
     {
         Application.LoadLevel("Game_PreLoad");
 
-        GameObject loadingScreen = new GameObject("LoadingScreen");
-        loadingScreen.tag = "LoadingScreen";
-        loadingScreen.AddComponent<dfPanel>();
-        loadingScreen.AddComponent<DontDestroyOnLoad>();
-        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenIn").TweenName = "LoadingScreenIn";
-        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenOut").TweenName = "LoadingScreenOut";
-        AddChild<dfTweenVector3>(loadingScreen, "CogPanel");
-        AddChild<dfLabel>(loadingScreen, "LoadingTips");
+        LoadLoadingScreen();
 
         GameObject logoScreen = new GameObject("LogoScreen");
         logoScreen.AddComponent<dfPanel>();
@@ -60,6 +53,19 @@ public static class Player
         AddChild<dfPanel>(logoScreen, "Slide3BelvoNor");
 
         new GameObject("GameInit").AddComponent<GameInit>();
+    }
+
+    /// The loading screen that LevelLoader.InitLevelLoader looks up; it stays from level to level
+    public static void LoadLoadingScreen()
+    {
+        GameObject loadingScreen = new GameObject("LoadingScreen");
+        loadingScreen.tag = "LoadingScreen";
+        loadingScreen.AddComponent<dfPanel>();
+        loadingScreen.AddComponent<DontDestroyOnLoad>();
+        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenIn").TweenName = "LoadingScreenIn";
+        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenOut").TweenName = "LoadingScreenOut";
+        AddChild<dfTweenVector3>(loadingScreen, "CogPanel");
+        AddChild<dfLabel>(loadingScreen, "LoadingTips");
     }
 
     static T AddChild<T>(GameObject parent, string name) where T : Component

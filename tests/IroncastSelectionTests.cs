@@ -9,7 +9,7 @@ public class IroncastSelectionTests
         GameData.LoadCampaign();
         IroncastPersistentData.Instance = new IroncastPersistentData();
         IroncastPersistentData.Instance.ResetPersistantData();
-        BuildLoadingScreen();
+        Player.LoadLoadingScreen();
         LevelLoader.Instance.InitLevelLoader();
         DialogUIController dialogs = BuildStartScreen();
         EngineLoop.RunFrame();
@@ -31,18 +31,6 @@ public class IroncastSelectionTests
         Assert.Same(CampaignData.CurrentCampaign.PlayableMechs[1], campaign.PlayerMech);
         Assert.Same(campaign.PlayerMech.MechSignatureActiveAbility, campaign.PlayerMechData.Mech_EquippedActiveAbilities[0]);
         Assert.True(LevelLoader.Instance.IsCurrentlyLoading);
-    }
-
-    /// The loading screen of the scene "Game_PreLoad" (as the player builds it), for the level load that StartNewGame sets off
-    static void BuildLoadingScreen()
-    {
-        GameObject loadingScreen = new GameObject("LoadingScreen");
-        loadingScreen.tag = "LoadingScreen";
-        loadingScreen.AddComponent<dfPanel>();
-        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenIn").TweenName = "LoadingScreenIn";
-        AddChild<dfTweenGroup>(loadingScreen, "LoadingScreenOut").TweenName = "LoadingScreenOut";
-        AddChild<dfTweenVector3>(loadingScreen, "CogPanel");
-        AddChild<dfLabel>(loadingScreen, "LoadingTips");
     }
 
     /// The objects of the scene "Game_StartScreen" that the start screen and the two selection dialogs look up, as blank controls
