@@ -18,7 +18,7 @@ public static class Player
         }
 
         Debug.Log("Level: " + Application.loadedLevelName + ", campaign loaded: " + (CampaignData.CurrentCampaign != null));
-        return StartScreenLoaded() ? 0 : 1;
+        return StartScreenLoaded() && CampaignData.CurrentCampaign != null ? 0 : 1;
     }
 
     public static bool StartScreenLoaded()

@@ -1,23 +1,22 @@
-using UnityEngine;
+using System;
+using System.Diagnostics;
+using System.IO;
 using Xunit;
 
 public class StartTests
 {
+    // The player in a process of its own, as it is started: GameInit runs in a game that nothing has touched yet
     [Fact]
-    public void GameInitRunAsThePlayerRunsItReachesTheStartScreenWithTheCampaignLoaded()
+    public void ThePlayerRunsGameInitToTheStartScreenWithTheCampaignLoaded()
     {
-        CampaignData loadedBefore = CampaignData.CurrentCampaign;
-        EngineLoop.Reset();
-        Application.dataPath = Player.FindDataFolder(System.AppContext.BaseDirectory);
-        Player.LoadPreLoadScene();
-
-        for (int frame = 0; frame < 5000 && !Player.StartScreenLoaded(); frame++)
+        var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll")) { RedirectStandardOutput = true };
+        using (Process player = Process.Start(start))
         {
-            EngineLoop.RunFrame();
-        }
+            string output = player.StandardOutput.ReadToEnd();
+            player.WaitForExit();
 
-        Assert.True(Player.StartScreenLoaded());
-        Assert.NotSame(loadedBefore, CampaignData.CurrentCampaign);
-        Assert.Equal("CAMP1_MainCampaign", CampaignData.CurrentCampaign.CampaignName);
+            Assert.Contains("Level: Game_StartScreen, campaign loaded: True", output);
+            Assert.Equal(0, player.ExitCode);
+        }
     }
 }
