@@ -446,7 +446,7 @@ public class GlobalUnlocks : ScriptableObject
             throw new InvalidOperationException("Global Level should not be less then 2");
         }
 
-        if (currentGlobalLevel > this.GlobalUnlockItems.Count)
+        if (currentGlobalLevel > this.GlobalUnlockItems.Count + 1)
         {
             return null;
         }

@@ -619,7 +619,7 @@ public class MatchGrid
         totalSpawnWeights += linkNodeW * this.spawnRateMultiplier[(int)NodeType.Link];
         totalSpawnWeights += overdriveNodeW * this.spawnRateMultiplier[(int)NodeType.Overdrive];
         totalSpawnWeights += scrapNodeW * this.spawnRateMultiplier[(int)NodeType.Scrap];
-        totalSpawnWeights += missionResourceNodeSpawnRate * this.spawnRateMultiplier[ (int)NodeType.MissionResource ];
+        totalSpawnWeights += resourceNodeW * this.spawnRateMultiplier[ (int)NodeType.MissionResource ];
 
         float rnd = UnityEngine.Random.Range(0f, totalSpawnWeights);
 
@@ -666,7 +666,7 @@ public class MatchGrid
         rnd -= scrapNodeW;
 
         
-        if ( rnd <= missionResourceNodeSpawnRate )
+        if ( rnd <= resourceNodeW )
         {
             return NodeType.MissionResource;
         }

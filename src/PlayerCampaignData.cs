@@ -437,7 +437,7 @@ public class PlayerCampaignData
 
 	public void AddLevelUpAbility(AbilityDefinition newAbilityForLevelUp)
 	{
-		if (abilitiesOfferedForCurrentLevelUp.Where(x => x != newAbilityForLevelUp).Count() == 0)
+		if (!abilitiesOfferedForCurrentLevelUp.Contains(newAbilityForLevelUp))
 		{
 			throw new InvalidOperationException("Trying to add new ability for player that wasn't a choice");
 		}
