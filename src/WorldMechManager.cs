@@ -20,11 +20,6 @@ public class WorldMechManager : MonoBehaviour
     public MechDeathParticleController MechDeathParticleController { get; private set; }
 
     /// <summary>
-    /// The mech this one fights: the impacts of its weapons are shown on this mech
-    /// </summary>
-    public WorldMechManager OpponentMech { get; private set; }
-
-    /// <summary>
     /// Set while an outside caller drives the walk speed of the animator (walk-ons and the like)
     /// </summary>
     public bool OverrideMechWalkingAnimations { get; set; }
@@ -110,8 +105,6 @@ public class WorldMechManager : MonoBehaviour
     /// </summary>
     public void SetOpponentMech(WorldMechManager opponentMech)
     {
-        OpponentMech = opponentMech;
-
         MechData opponentData = opponentMech.WorldMechData;
         MechImpactParticleController.SetImpactParticleData(IsMechFlipped, opponentData.WeaponASubsystem_Definition, opponentData.WeaponBSubsystem_Definition,
             GetAuxWeaponDefinition(opponentData, 0), GetAuxWeaponDefinition(opponentData, 1), GetAuxWeaponDefinition(opponentData, 2), GetAuxWeaponDefinition(opponentData, 3),
@@ -345,10 +338,7 @@ public class WorldMechManager : MonoBehaviour
             return;
         }
 
-        if (OpponentMech != null)
-        {
-            MechImpactParticleController.StartImpactEffect(e.IDOfWeaponSubsystemFiredAtMech, e.SubsystemBeenShotAt, e.ShotHitTarget);
-        }
+        MechImpactParticleController.StartImpactEffect(e.IDOfWeaponSubsystemFiredAtMech, e.SubsystemBeenShotAt, e.ShotHitTarget);
 
         if (e.ShotHitTarget)
         {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Animator (the Unity engine is not here): no state machine runs; parameters are stored (a set
-// trigger reads as a true bool), the current state and transition of every layer read as the default (hash 0), and root
-// motion is whatever is set.
+// trigger reads as a true bool), the current state of each layer is the one the prefab's data holds, transitions read as
+// the default (hash 0), and root motion is whatever is set.
 using System.Collections.Generic;
 using System.Text;
 
@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        public int nameHash { get; }
+        public int nameHash { get; internal set; }
     }
 
     public struct AnimatorTransitionInfo
@@ -22,8 +22,10 @@ namespace UnityEngine
         Dictionary<string, bool> bools;
         Dictionary<string, float> floats;
 
-        // The number of layers of the controller: the controllers are gone, so 0 unless an asset sets it.
-        public int layerCount { get; internal set; }
+        // The current state of each layer, by full name ("Movement Layer.Idle"): the controllers are gone, the rig prefab sets it.
+        [SerializeField] string[] layerStates = { };
+
+        public int layerCount { get { return layerStates.Length; } }
         public Vector3 deltaPosition { get; set; }
 
         public void SetBool(string name, bool value) { (bools ??= new Dictionary<string, bool>())[name] = value; }
@@ -32,7 +34,7 @@ namespace UnityEngine
         public float GetFloat(string name) { float v; return floats != null && floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetTrigger(string name) { SetBool(name, true); }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { nameHash = StringToHash(layerStates[layerIndex]) }; }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
 
         // CRC-32 of the UTF-8 name, as a signed int: the same name always gives the same hash.

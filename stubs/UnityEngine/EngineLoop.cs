@@ -16,8 +16,8 @@ namespace UnityEngine
         internal static AsyncOperation pendingLevelOp;
         static float fixedTime;
 
-        // One frame in simulated time: Start for new behaviours, FixedUpdate steps, Update, coroutines, LateUpdate,
-        // then the deferred destroys and a requested level switch.
+        // One frame in simulated time: Start for new behaviours, FixedUpdate steps, Update, coroutines, the animation step
+        // (OnAnimatorMove on the behaviours beside an Animator), LateUpdate, then the deferred destroys and a requested level switch.
         public static void RunFrame(float deltaTime = 1f / 30f)
         {
             Time.frameCount++;
@@ -34,6 +34,7 @@ namespace UnityEngine
             Send("Update");
             foreach (var c in coroutines.ToArray())
                 if (!c.done && coroutines.Contains(c) && c.Ready()) Step(c);
+            Send("OnAnimatorMove", c => c.GetComponent<Animator>() is Animator a && a.enabledSelf);
             Send("LateUpdate");
             FlushDestroys();
             if (pendingLevel != null)
@@ -91,10 +92,10 @@ namespace UnityEngine
             }
         }
 
-        static void Send(string message)
+        static void Send(string message, Predicate<Component> where = null)
         {
             foreach (var c in Live())
-                if (!(c is MonoBehaviour mb) || mb.started)
+                if ((!(c is MonoBehaviour mb) || mb.started) && (where == null || where(c)))
                 {
                     var m = Object.MethodOf(c.GetType(), message);
                     if (m != null && !c.destroyed) Invoke(m, c);
