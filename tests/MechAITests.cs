@@ -2,8 +2,19 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MechAITests
+public class MechAITests : System.IDisposable
 {
+    Battle battle;
+
+    // the battle left as BattleFlowNode leaves it
+    public void Dispose()
+    {
+        battle.EnemyAI.CleanUp();
+        battle.Player.CleanUp();
+        battle.Enemy.CleanUp();
+        MechBattleController.Instance.OnExitFromBattle();
+    }
+
     /// The player's and the enemy's mech of the tutorial battle, built as MissionFlowController.SetupPlayerMech and
     /// BattleFlowNode.CreateEnemyMech / StartNextBattleRound build them, and the enemy's AI
     class Battle
@@ -69,7 +80,7 @@ public class MechAITests
     [Fact]
     public void OnItsTurnTheEnemyMatchesOnItsGridFiresAtThePlayerAndEndsItsTurnOnce()
     {
-        Battle battle = new Battle();
+        battle = new Battle();
         battle.Enemy.MechData.Mech_CurrentAmmoAmount = battle.Enemy.MechData.WeaponASubsystem_AmmoUsage; // left from an earlier turn, whatever its matches give
         int playerHealth = battle.Player.MechData.Mech_CurrentHealth;
 
@@ -82,7 +93,7 @@ public class MechAITests
     [Fact]
     public void WithoutTheCoolantForItTheEnemyFiresNothingThatWouldOverheatItAndStillEndsItsTurn()
     {
-        Battle battle = new Battle();
+        battle = new Battle();
         battle.Enemy.MechData.Mech_CurrentCoolantAmount = 0;
         battle.Enemy.MatchGrid.SetIfCanMatchNodeOfType(MatchGrid.NodeType.Coolant, false); // as a ChangeMatchGridDataFlowNode does
         battle.Enemy.MechData.Mech_CurrentAmmoAmount = battle.Enemy.MechData.WeaponASubsystem_AmmoUsage + battle.Enemy.MechData.WeaponBSubsystem_AmmoUsage;

@@ -8,8 +8,16 @@ using ResultState = MissionFlowController.MissionResultState;
 // as the battle scene does (MissionFlowController.Start runs StartMission up to the UI set-up), set the nodes up as StartMission
 // then would, and step the graph with the controller's own (private) ChangeToNewNode from the outputs through which a dialogue or
 // battle node hands on. A battle in progress is marked as the current node, so a chain that leads into it ends there, as in the game.
-public class MissionFlowTests
+public class MissionFlowTests : System.IDisposable
 {
+    MissionFlowController controller;
+
+    // the mission left as CleanUpMissionOnExit leaves the player's mech: its abilities and listeners gone
+    public void Dispose()
+    {
+        controller.PlayerMechComponents.CleanUp();
+    }
+
     static T Asset<T>(string name) where T : Object
     {
         return (T)CampaignData.CurrentCampaign.GetFileFromCampaign(name, typeof(T));
@@ -39,7 +47,7 @@ public class MissionFlowTests
     }
 
     /// A new campaign on the shipped data, the mission chosen on the map, its battle scene started
-    static MissionFlowController StartMission(string missionName)
+    MissionFlowController StartMission(string missionName)
     {
         GameData.LoadCampaign();
         IroncastPersistentData.Instance.TotalGlobalXP = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalGlobalXPNeededForGlobalLevel(1);
@@ -48,7 +56,7 @@ public class MissionFlowTests
         PlayerCampaignData.Instance.CurrentActiveMissionDetails = new PlayerCampaignData.CurrentMissionDetails(Asset<MissionDefinition>(missionName), 0, 1);
         GameData.RunToEnd(CampaignData.CurrentCampaign.LoadBackgroundAssetBundle(phases.GetLocationForMissionFromIndex(1, 0).BackgroundPrefabName, true));
 
-        MissionFlowController controller = new GameObject("MissionFlowController").AddComponent<MissionFlowController>();
+        controller = new GameObject("MissionFlowController").AddComponent<MissionFlowController>();
         EngineLoop.RunFrame();
         foreach (MissionFlowNodeBase node in Mission.FlowNodes)
         {
