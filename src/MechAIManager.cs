@@ -175,7 +175,7 @@ public class MechAIManager
         int lowestHealth = int.MaxValue;
         foreach (MechData.MechSubsystem subsystem in Subsystems)
         {
-            int health = GetSubsystemHealth(opponentMechData, subsystem);
+            int health = MechController.GetSubsystemHealth(opponentMechData, subsystem);
             if (health > 0 && health < lowestHealth)
             {
                 lowestHealth = health;
@@ -240,21 +240,6 @@ public class MechAIManager
                 return mechData.ShieldSubsystem_CoolantUsed;
             default:
                 return mechData.MovementSubsystem_CoolantUsed;
-        }
-    }
-
-    private static int GetSubsystemHealth(MechData mechData, MechData.MechSubsystem subsystem)
-    {
-        switch (subsystem)
-        {
-            case MechData.MechSubsystem.WeaponA:
-                return mechData.WeaponASubsystem_CurrentHealth;
-            case MechData.MechSubsystem.WeaponB:
-                return mechData.WeaponBSubsystem_CurrentHealth;
-            case MechData.MechSubsystem.Shield:
-                return mechData.ShieldSubsystem_CurrentHealth;
-            default:
-                return mechData.MovementSubsystem_CurrentHealth;
         }
     }
 

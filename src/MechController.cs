@@ -422,7 +422,7 @@ public class MechController
         }
     }
 
-    private static int GetSubsystemHealth(MechData mechData, MechData.MechSubsystem subsystem)
+    public static int GetSubsystemHealth(MechData mechData, MechData.MechSubsystem subsystem)
     {
         switch (subsystem)
         {
