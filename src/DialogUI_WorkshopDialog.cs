@@ -1193,8 +1193,8 @@ public class DialogUI_WorkshopDialog : DialogUIBase
                     MovementSysBuildable.RemoveAt(CurrentlySelectedItemIndex);
                     break;
                 case EquipmentTabID.MechUpgrades:
-                    PlayerCampaignData.Instance.PlayerMechData.GiveMechUpgrade((MechData.MechUpgradeType)CurrentlySelectedItemIndex);
                     scrapCostOfItem = GetScrapCostOfMechUpdate((MechData.MechUpgradeType)CurrentlySelectedItemIndex);
+                    PlayerCampaignData.Instance.PlayerMechData.GiveMechUpgrade((MechData.MechUpgradeType)CurrentlySelectedItemIndex);
                     break;
             }
             PlayerCampaignData.Instance.CurrentScrap -= scrapCostOfItem;

@@ -427,8 +427,8 @@ public class GlobalUnlocks : ScriptableObject
         // Keep going until we find an unlock item whose type is not None
         while (returnNextUnlockItem.ItemType == UnlockItem.UnlockItemType.None)
         {
-            returnNextUnlockItem = this.GlobalUnlockItems[LevelOfUnlockItem-2];
             LevelOfUnlockItem++;
+            returnNextUnlockItem = this.GlobalUnlockItems[LevelOfUnlockItem-2];
         }
 
         return returnNextUnlockItem;

@@ -146,16 +146,20 @@ public class CampaignTests
         Assert.Equal(GlobalUnlocks.UnlockItem.UnlockItemType.StartingHPBoost, unlocks.GetNextUnlockItem(levelBefore, out nextLevel).ItemType);
         Assert.Equal(2, nextLevel);
         Assert.True(unlocks.IsShieldSubsystemLocked(Asset<ShieldSubsystemDefinition>("SHD_IronPlating"), levelBefore));
+        // the unlock screen at level 3 names the next unlock past the level without one, at the level it comes
+        GlobalUnlocks.UnlockItem next = unlocks.GetNextUnlockItem(3, out nextLevel);
+        Assert.Equal(5, nextLevel);
+        Assert.Same(unlocks.GetUnlockItemForLevel(nextLevel), next);
 
         // as the end of the campaign adds it
-        data.TotalXP = progression.GetTotalXPNeededForLevel(12);
+        data.TotalXP = progression.GetTotalXPNeededForLevel(15);
         IroncastPersistentData.Instance.TotalGlobalXP += data.TotalXP;
 
         int levelAfter = IroncastPersistentData.Instance.CurrentGlobalLevel;
-        Assert.Equal(5, levelAfter);
+        Assert.Equal(6, levelAfter);
         // the game-over screen shows the item of each level gained
         var gained = Enumerable.Range(levelBefore + 1, levelAfter - levelBefore).Select(level => unlocks.GetUnlockItemForLevel(level));
-        Assert.Equal(new[] { "StartingHPBoost", "ShieldSubsystem", "Ability", "XPBoost" }, gained.Select(x => x.ItemType.ToString()));
+        Assert.Equal(new[] { "StartingHPBoost", "ShieldSubsystem", "None", "Ability", "XPBoost" }, gained.Select(x => x.ItemType.ToString()));
         Assert.Null(unlocks.GetNextUnlockItem(levelAfter, out nextLevel));
         Assert.False(unlocks.IsShieldSubsystemLocked(Asset<ShieldSubsystemDefinition>("SHD_IronPlating"), levelAfter));
         Assert.False(unlocks.IsAbilityLocked(Asset<AbilityDefinition>("ABL_FullAmmo"), levelAfter));
