@@ -70,7 +70,7 @@ public class PlayerCampaignData
 				//Update all the player stats for leveling up the number of levels we leveled
 				for (; oldLevel < Instance.CurrentLevel; oldLevel++)
 				{
-					Instance.OnLevelUp();
+					Instance.OnLevelUp(oldLevel + 1);
 				}
 			}
 		}
@@ -448,9 +448,9 @@ public class PlayerCampaignData
 		numLevelsClaimed++;
 	}
 
-	public void OnLevelUp()
+	public void OnLevelUp(int newLevel)
 	{
-		PlayerMechData.Mech_MaxHealth += CampaignData.CurrentCampaign.CampaignProgressionSettings.GetMaxHealthBonusForLevelUp(NumLevelsClaimed + 1/*Next level*/, PlayerMechData.Mech_BaseMaxHealth);
+		PlayerMechData.Mech_MaxHealth += CampaignData.CurrentCampaign.CampaignProgressionSettings.GetMaxHealthBonusForLevelUp(newLevel, PlayerMechData.Mech_BaseMaxHealth);
 
 		//HP May change on level up from global unlock values//Only increase HP if you would be above the threshold for the increase
 		PlayerMechData.Mech_MaxHealth += CampaignData.CurrentCampaign.CampaignGlobalUnlocks.GetTotalLevelUpHPBoost(IroncastPersistentData.Instance.CurrentGlobalLevel);

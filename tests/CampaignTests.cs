@@ -116,10 +116,14 @@ public class CampaignTests
     }
 
     [Fact]
-    public void OnlyAnOfferedAbilityIsTakenAndTheLastOneOfThePoolCanBeClaimed()
+    public void SeveralLevelsAtOnceGiveEachLevelsHealthAndOnlyAnOfferedAbilityIsClaimedToTheLastOne()
     {
         PlayerCampaignData data = NewCampaign(1);
-        data.TotalXP = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalXPNeededForLevel(4);
+        ProgressionSettings progression = CampaignData.CurrentCampaign.CampaignProgressionSettings;
+        data.TotalXP = progression.GetTotalXPNeededForLevel(4);
+
+        // three levels at once: each level's own health bonus
+        Assert.Equal(300 + progression.GetMaxHealthBonusForLevelUp(2, 300) + progression.GetMaxHealthBonusForLevelUp(3, 300) + progression.GetMaxHealthBonusForLevelUp(4, 300), data.PlayerMechData.Mech_MaxHealth);
 
         // the level-up dialog shows the offer, then takes the choice
         Assert.Equal(3, data.AbilitiesOfferedForCurrentLevelUp.Length);
