@@ -175,7 +175,7 @@ public class MechAIManager
         int lowestHealth = int.MaxValue;
         foreach (MechData.MechSubsystem subsystem in Subsystems)
         {
-            int health = MechController.GetSubsystemHealth(opponentMechData, subsystem);
+            int health = opponentMechData.GetSubsystemCurrentHealth(subsystem);
             if (health > 0 && health < lowestHealth)
             {
                 lowestHealth = health;

@@ -118,7 +118,7 @@ public class MechController
             return false;
         }
 
-        return GetSubsystemHealth(MechData, subsystem) < GetSubsystemMaxHealth(subsystem) && !IsSubsystemRepairDisabled(subsystem) &&
+        return MechData.GetSubsystemCurrentHealth(subsystem) < MechData.GetSubsystemMaxHealth(subsystem) && !IsSubsystemRepairDisabled(subsystem) &&
             MechData.Mech_CurrentRepairAmount >= MechData.CalculateNumRepairNeededToRepairSubsystem(subsystem);
     }
 
@@ -134,7 +134,7 @@ public class MechController
         }
 
         MechData.Mech_CurrentRepairAmount -= MechData.CalculateNumRepairNeededToRepairSubsystem(subsystem);
-        SetSubsystemHealth(MechData, subsystem, GetSubsystemHealth(MechData, subsystem) + MechData.CalculateAmountOfHealthRestoredWhenRepairingSubsystem(subsystem));
+        SetSubsystemHealth(MechData, subsystem, MechData.GetSubsystemCurrentHealth(subsystem) + MechData.CalculateAmountOfHealthRestoredWhenRepairingSubsystem(subsystem));
     }
 
     public void ActivateDefensiveSubsystem(MechData.MechSubsystem subsystem)
@@ -326,7 +326,7 @@ public class MechController
         int damageToHull = 0;
         for (int i = 0; i < 4; i++)
         {
-            SetSubsystemHealth(targetMechData, (MechData.MechSubsystem)i, GetSubsystemHealth(targetMechData, (MechData.MechSubsystem)i) - finalDamage[i]);
+            SetSubsystemHealth(targetMechData, (MechData.MechSubsystem)i, targetMechData.GetSubsystemCurrentHealth((MechData.MechSubsystem)i) - finalDamage[i]);
             damageToHull += finalDamage[i];
         }
         AbilityController.Instance.ApplyAbilityEffects_OnCalculateDamageToHull(MechData.MechUniqueID, subsystem, target, overdrive, finalDamage[0], finalDamage[1], finalDamage[2], finalDamage[3], ref damageToHull);
@@ -355,7 +355,7 @@ public class MechController
             return;
         }
 
-        SetSubsystemHealth(targetMechData, target, GetSubsystemHealth(targetMechData, target) - damage);
+        SetSubsystemHealth(targetMechData, target, targetMechData.GetSubsystemCurrentHealth(target) - damage);
         targetMechData.Mech_CurrentHealth -= damage;
 
         EventManager.Instance.FireEvent(new OnAttackHitsMechEvent(targetMechData.MechUniqueID, subsystem, weapon, target, damage, false, false, isNonDamageAttack));
@@ -417,23 +417,8 @@ public class MechController
         if (coolantLeft < 0)
         {
             int healthLost = MechData.CalculateAmountOfHealthLoseWhenSubsystemOverheats(subsystem);
-            SetSubsystemHealth(MechData, subsystem, GetSubsystemHealth(MechData, subsystem) - healthLost);
+            SetSubsystemHealth(MechData, subsystem, MechData.GetSubsystemCurrentHealth(subsystem) - healthLost);
             EventManager.Instance.FireEvent(new OnMechOtherDamageDoneEvent(MechData.MechUniqueID, subsystem, healthLost));
-        }
-    }
-
-    public static int GetSubsystemHealth(MechData mechData, MechData.MechSubsystem subsystem)
-    {
-        switch (subsystem)
-        {
-            case MechData.MechSubsystem.WeaponA:
-                return mechData.WeaponASubsystem_CurrentHealth;
-            case MechData.MechSubsystem.WeaponB:
-                return mechData.WeaponBSubsystem_CurrentHealth;
-            case MechData.MechSubsystem.Shield:
-                return mechData.ShieldSubsystem_CurrentHealth;
-            default:
-                return mechData.MovementSubsystem_CurrentHealth;
         }
     }
 
@@ -453,21 +438,6 @@ public class MechController
             default:
                 mechData.MovementSubsystem_CurrentHealth = newHealth;
                 break;
-        }
-    }
-
-    private int GetSubsystemMaxHealth(MechData.MechSubsystem subsystem)
-    {
-        switch (subsystem)
-        {
-            case MechData.MechSubsystem.WeaponA:
-                return MechData.WeaponASubsystem_MaxHealth;
-            case MechData.MechSubsystem.WeaponB:
-                return MechData.WeaponBSubsystem_MaxHealth;
-            case MechData.MechSubsystem.Shield:
-                return MechData.ShieldSubsystem_MaxHealth;
-            default:
-                return MechData.MovementSubsystem_MaxHealth;
         }
     }
 

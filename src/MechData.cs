@@ -1062,7 +1062,7 @@ public class MechData {
         return totalNumRepairs * repairAmountPerRepair;        
     }
 
-    private int GetSubsystemCurrentHealth(MechSubsystem subsystem) {
+    public int GetSubsystemCurrentHealth(MechSubsystem subsystem) {
         switch (subsystem) {
             case MechSubsystem.WeaponA:
                 return WeaponASubsystem_CurrentHealth;
@@ -1115,7 +1115,7 @@ public class MechData {
         return amountOfHealthRepaired;
     }
 
-    private int GetSubsystemMaxHealth(MechSubsystem subsystemToRepair) {
+    public int GetSubsystemMaxHealth(MechSubsystem subsystemToRepair) {
         int maxHealthOfSubsystem = 0;
         switch (subsystemToRepair) {
             case MechSubsystem.WeaponA:
