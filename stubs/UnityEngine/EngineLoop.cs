@@ -95,10 +95,10 @@ namespace UnityEngine
         static void Send(string message, Predicate<Component> where = null)
         {
             foreach (var c in Live())
-                if ((!(c is MonoBehaviour mb) || mb.started) && (where == null || where(c)))
+                if (!(c is MonoBehaviour mb) || mb.started)
                 {
                     var m = Object.MethodOf(c.GetType(), message);
-                    if (m != null && !c.destroyed) Invoke(m, c);
+                    if (m != null && !c.destroyed && (where == null || where(c))) Invoke(m, c);
                 }
         }
 

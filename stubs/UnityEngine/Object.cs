@@ -151,8 +151,7 @@ namespace UnityEngine
             }
             if (!CanSerialize(t)) return v;
             var obj = Activator.CreateInstance(t, true);
-            foreach (var f in SerializedFieldsOf(t))
-                if (CanSerialize(f.FieldType)) f.SetValue(obj, CopyValue(f.GetValue(v), map, depth + 1));
+            foreach (var f in CopiedFieldsOf(t)) f.SetValue(obj, CopyValue(f.GetValue(v), map, depth + 1));
             return obj;
         }
         #endregion
