@@ -218,7 +218,7 @@ static class BattleScene
     }
 
     /// Children of the given names, each with a T (a UI particle system goes on a particle system with its renderer); returns the last
-    static GameObject Add<T>(GameObject parent, params string[] names) where T : Component
+    internal static GameObject Add<T>(GameObject parent, params string[] names) where T : Component
     {
         GameObject child = null;
         foreach (string name in names)

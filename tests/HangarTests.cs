@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static BattleScene;
 
 public class HangarTests
 {
@@ -250,24 +251,6 @@ public class HangarTests
         Add<dfTextureSprite>(item, icon);
         Add<dfSprite>(item, rosette);
         return item;
-    }
-
-    /// Children of the given names, each with a T (a UI particle system goes on a particle system with its renderer); returns the last
-    static GameObject Add<T>(GameObject parent, params string[] names) where T : Component
-    {
-        GameObject child = null;
-        foreach (string name in names)
-        {
-            child = new GameObject(name);
-            child.transform.parent = parent.transform;
-            if (typeof(T) == typeof(UIParticleSystem))
-            {
-                child.AddComponent<ParticleSystem>();
-                child.AddComponent<Renderer>();
-            }
-            child.AddComponent<T>();
-        }
-        return child;
     }
 
     static T Find<T>(Component under, string name) where T : Component
