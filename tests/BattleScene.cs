@@ -205,8 +205,8 @@ static class BattleScene
         return battle;
     }
 
-    /// A screen or panel: a panel with its tweens and its controller
-    static GameObject Panel<T>(GameObject parent, string name, params string[] tweens) where T : Component
+    /// A screen, panel or dialog: a panel with its tweens and its controller
+    internal static GameObject Panel<T>(GameObject parent, string name, params string[] tweens) where T : Component
     {
         GameObject panel = Add<dfPanel>(parent, name);
         foreach (string tween in tweens)

@@ -206,18 +206,6 @@ public class HangarTests
         return hangar;
     }
 
-    /// A screen or dialog: a panel with its tweens and its controller
-    static GameObject Panel<T>(GameObject parent, string name, params string[] tweens) where T : Component
-    {
-        GameObject panel = Add<dfPanel>(parent, name);
-        foreach (string tween in tweens)
-        {
-            Add<dfTweenGroup>(panel, tween).GetComponent<dfTweenGroup>().TweenName = tween;
-        }
-        panel.AddComponent<T>();
-        return panel;
-    }
-
     /// Tab buttons, each "name/rosette" with its highlight and its new-item rosette (if named)
     static void Tabs(GameObject dialog, params string[] tabs)
     {
