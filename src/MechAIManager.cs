@@ -208,7 +208,7 @@ public class MechAIManager
         foreach (MechData.MechSubsystem subsystem in ActivationOrder)
         {
             if (subsystemsActivatedThisTurn.Contains(subsystem) || !mechController.CanActivateSubSystem(subsystem) ||
-                mechData.Mech_CurrentCoolantAmount < GetCoolantUsed(mechData, subsystem))
+                mechData.Mech_CurrentCoolantAmount < mechData.CalculateCoolantUsedBySystem(subsystem))
             {
                 continue;
             }
@@ -226,21 +226,6 @@ public class MechAIManager
         }
 
         return false;
-    }
-
-    private static int GetCoolantUsed(MechData mechData, MechData.MechSubsystem subsystem)
-    {
-        switch (subsystem)
-        {
-            case MechData.MechSubsystem.WeaponA:
-                return mechData.WeaponASubsystem_CoolantUsed;
-            case MechData.MechSubsystem.WeaponB:
-                return mechData.WeaponBSubsystem_CoolantUsed;
-            case MechData.MechSubsystem.Shield:
-                return mechData.ShieldSubsystem_CoolantUsed;
-            default:
-                return mechData.MovementSubsystem_CoolantUsed;
-        }
     }
 
     #endregion

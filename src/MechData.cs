@@ -1361,7 +1361,7 @@ public class MechData {
         return Mathf.Clamp(evasionPercentage, 0, 100);
     }
 
-    private int CalculateCoolantUsedBySystem(MechSubsystem subsystem) {
+    public int CalculateCoolantUsedBySystem(MechSubsystem subsystem) {
         int coolantUsage = 0;
         switch (subsystem) {
             case MechSubsystem.WeaponA:
