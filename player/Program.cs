@@ -1,6 +1,7 @@
 // The start of the game: it does what the Unity player did and no more. It points Application.dataPath at data/,
-// puts the first scene's objects ("Game_PreLoad": GameInit, the loading screen and the logo slides, as blank
-// placeholders since the scenes and prefabs are gone) into the world and runs frames until the start screen is loaded.
+// puts the first scene's objects ("Game_PreLoad": GameInit with its system prefab, the debug window, the loading screen
+// and the logo slides, as blank placeholders since the scenes and prefabs are gone) into the world and runs frames until
+// the start screen is loaded.
 using System;
 using System.IO;
 using UnityEngine;
@@ -18,6 +19,7 @@ public static class Player
         }
 
         Debug.Log("Level: " + Application.loadedLevelName + ", campaign loaded: " + (CampaignData.CurrentCampaign != null));
+        Debug.Log("Debug windows: " + UnityEngine.Object.FindObjectsOfType<TorneroDebugWindow>().Length);
         return StartScreenLoaded() && CampaignData.CurrentCampaign != null ? 0 : 1;
     }
 
@@ -52,7 +54,11 @@ public static class Player
         AddChild<dfPanel>(logoScreen, "Slide2Cyrelin");
         AddChild<dfPanel>(logoScreen, "Slide3BelvoNor");
 
-        new GameObject("GameInit").AddComponent<GameInit>();
+        // GameInit's inspector fields are set before its Awake, as the scene's loading set them: the system prefabs it spawns
+        GameObject gameInitObject = new GameObject("GameInit");
+        gameInitObject.SetActive(false);
+        gameInitObject.AddComponent<GameInit>().SystemPrefabsToSpawnIntoWorld = new[] { Resources.Load<GameObject>("TorneroDebugWindow") };
+        gameInitObject.SetActive(true);
     }
 
     /// The loading screen that LevelLoader.InitLevelLoader looks up; it stays from level to level

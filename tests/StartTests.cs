@@ -16,6 +16,8 @@ public class StartTests
             player.WaitForExit();
 
             Assert.Contains("Level: Game_StartScreen, campaign loaded: True", output);
+            // the debug window, spawned once by GameInit from the scene's system prefabs, kept through the level loads
+            Assert.Contains("Debug windows: 1", output);
             Assert.Equal(0, player.ExitCode);
         }
     }

@@ -17,7 +17,8 @@ namespace UnityEngine
         static float fixedTime;
 
         // One frame in simulated time: Start for new behaviours, FixedUpdate steps, Update, coroutines, the animation step
-        // (OnAnimatorMove on the behaviours beside an Animator), LateUpdate, then the deferred destroys and a requested level switch.
+        // (OnAnimatorMove on the behaviours beside an Animator), LateUpdate, OnGUI, then the deferred destroys and a requested
+        // level switch.
         public static void RunFrame(float deltaTime = 1f / 30f)
         {
             Time.frameCount++;
@@ -36,6 +37,7 @@ namespace UnityEngine
                 if (!c.done && coroutines.Contains(c) && c.Ready()) Step(c);
             Send("OnAnimatorMove", c => c.GetComponent<Animator>() is Animator a && a.enabledSelf);
             Send("LateUpdate");
+            Send("OnGUI");
             FlushDestroys();
             if (pendingLevel != null)
             {
