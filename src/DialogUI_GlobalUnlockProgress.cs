@@ -164,12 +164,12 @@ public class DialogUI_GlobalUnlockProgress : DialogUIBase
         case GlobalUnlocks.UnlockItem.UnlockItemType.XPBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.XPBoostUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionXPBoostLocID.GetLocalisedString(), (object) nextUnlockItem.HpStatBoostAmount);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionXPBoostLocID.GetLocalisedString(), (object) nextUnlockItem.XPScrapPercentageBoost);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.ScrapBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.ScrapBoostUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionScrapBoostLocID.GetLocalisedString(), (object) nextUnlockItem.HpStatBoostAmount);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionScrapBoostLocID.GetLocalisedString(), (object) nextUnlockItem.XPScrapPercentageBoost);
           break;
       }
     }

@@ -153,13 +153,13 @@ public class DialogUI_GlobalUnlockReward : DialogUIBase
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.XPBoostUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewPermXPBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainXPLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.HpStatBoostAmount);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainXPLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.XPScrapPercentageBoost);
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.ScrapBoost:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.ScrapBoostUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewPermScrapBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainScrapLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.HpStatBoostAmount);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainScrapLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.XPScrapPercentageBoost);
         break;
     }
   }

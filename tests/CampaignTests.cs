@@ -150,10 +150,12 @@ public class CampaignTests
         Assert.Equal(GlobalUnlocks.UnlockItem.UnlockItemType.StartingHPBoost, unlocks.GetNextUnlockItem(levelBefore, out nextLevel).ItemType);
         Assert.Equal(2, nextLevel);
         Assert.True(unlocks.IsShieldSubsystemLocked(Asset<ShieldSubsystemDefinition>("SHD_IronPlating"), levelBefore));
-        // the unlock screen at level 3 names the next unlock past the level without one, at the level it comes
+        // the unlock screen at level 3 names the next unlock past a level without one, at the level it comes
+        unlocks.GetUnlockItemForLevel(4).ItemType = GlobalUnlocks.UnlockItem.UnlockItemType.None;
         GlobalUnlocks.UnlockItem next = unlocks.GetNextUnlockItem(3, out nextLevel);
         Assert.Equal(5, nextLevel);
         Assert.Same(unlocks.GetUnlockItemForLevel(nextLevel), next);
+        unlocks.GetUnlockItemForLevel(4).ItemType = GlobalUnlocks.UnlockItem.UnlockItemType.ScrapBoost;
 
         // as the end of the campaign adds it
         data.TotalXP = progression.GetTotalXPNeededForLevel(15);
@@ -163,11 +165,12 @@ public class CampaignTests
         Assert.Equal(6, levelAfter);
         // the game-over screen shows the item of each level gained
         var gained = Enumerable.Range(levelBefore + 1, levelAfter - levelBefore).Select(level => unlocks.GetUnlockItemForLevel(level));
-        Assert.Equal(new[] { "StartingHPBoost", "ShieldSubsystem", "None", "Ability", "XPBoost" }, gained.Select(x => x.ItemType.ToString()));
+        Assert.Equal(new[] { "StartingHPBoost", "ShieldSubsystem", "ScrapBoost", "Ability", "XPBoost" }, gained.Select(x => x.ItemType.ToString()));
         Assert.Null(unlocks.GetNextUnlockItem(levelAfter, out nextLevel));
         Assert.False(unlocks.IsShieldSubsystemLocked(Asset<ShieldSubsystemDefinition>("SHD_IronPlating"), levelAfter));
         Assert.False(unlocks.IsAbilityLocked(Asset<AbilityDefinition>("ABL_FullAmmo"), levelAfter));
         Assert.Equal(10, unlocks.GetTotalXPPercentageBoost(levelAfter));
+        Assert.Equal(10, unlocks.GetTotalScrapPercentageBoost(levelAfter));
 
         // the next campaign starts with the HP boost, and its rewards carry the XP boost
         PlayerCampaignData.Instance.InitPlayerDataForNewCampaign(data.PlayerCommander, data.PlayerMech);

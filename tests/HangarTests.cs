@@ -39,7 +39,8 @@ public class HangarTests
         HangerUIController hangar = EnterHangar();
         var mechScreen = Object.FindObjectOfType<HangerUIMainScreen_MechScreen>();
 
-        // repair: up to 100 health for as much scrap
+        // repair: up to 100 health for as much scrap, as its button says
+        Assert.Equal("[color #432f12]Repair[/color] [sprite ScrapIcon][color #432f12]100[/color]", Find<dfLabel>(mechScreen, "RepairButtonText").Text);
         mechScreen.OnRepairMechButtonClicked();
         Assert.Equal(220, mech.Mech_CurrentHealth);
         Assert.Equal(1500, data.CurrentScrap);
