@@ -36,6 +36,8 @@ public class HangarTests
         mech.Mech_CurrentHealth = 120;   // back from a battle, with its scrap and an ability won
         data.CurrentScrap += 1500;
         data.AddNewAbilityToPlayer(coolant, false);
+        int scrapSpentStat;
+        Steamworks.SteamUserStats.GetStat("STAT_SCRAP_SPENT", out scrapSpentStat);
         HangerUIController hangar = EnterHangar();
         var mechScreen = Object.FindObjectOfType<HangerUIMainScreen_MechScreen>();
 
@@ -63,6 +65,10 @@ public class HangarTests
         Assert.Contains(rivetGun, data.CurentlyOwnedWeaponSubsystemList);
         Assert.Equal(300 + 50, mech.Mech_MaxHealth);
         Assert.Equal(1500 - 400 - 500, data.CurrentScrap);
+        // the scrap spent on the repair and the two buys is added to the Steam stat of scrap spent across all campaigns
+        int scrapSpentStatNow;
+        Steamworks.SteamUserStats.GetStat("STAT_SCRAP_SPENT", out scrapSpentStatNow);
+        Assert.Equal(scrapSpentStat + 100 + 400 + 500, scrapSpentStatNow);
 
         // system select and skill dialogs: drag the new weapon and the new ability onto their slots, save
         mechScreen.OnWeaponASlotButtonClicked();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -222,6 +223,40 @@ public class MissionFlowTests
         Assert.Equal(2, data.CurrentMissionNumber);
         Assert.Equal(1, data.NumMissionsWon);
         Assert.True(LevelLoader.Instance.IsCurrentlyLoading);
+    }
+
+    [Fact]
+    public void AMatchOfTwentyNodesInAMissionEarnsItsSteamAchievement()
+    {
+        StartMission("COL01_Convoy");
+        RunUntil(() => controller.CurrentFlowNode is BattleFlowNode && Find<dfButton>("EndTurnButton").IsEnabled);
+        MatchGrid grid = controller.PlayerMechComponents.MatchGrid;
+
+        // four rows of energy nodes, dragged through as one chain that snakes from row to row
+        for (int y = 0; y < 4; y++)
+        {
+            for (int x = 0; x < grid.GridSizeX; x++)
+            {
+                grid.ChangeNode(x, y, MatchGrid.NodeType.Energy);
+            }
+        }
+        for (int y = 0; y < 4; y++)
+        {
+            for (int x = 0; x < grid.GridSizeX; x++)
+            {
+                grid.TryAddNodeToMatchChain(y % 2 == 0 ? x : grid.GridSizeX - 1 - x, y, false);
+            }
+        }
+        Assert.Equal(4 * grid.GridSizeX, grid.GetMatchChainLength());
+        RunUntil(() => grid.GridState == MatchGrid.MatchGridState.ProcessingMatchedNodes);
+        RunUntil(() => grid.GridState != MatchGrid.MatchGridState.ProcessingMatchedNodes && !grid.GridRefreshNeeded);
+
+        bool achieved;
+        Assert.True(SteamManager.Initialized);
+        Assert.True(SteamUserStats.GetAchievement("ACH_MATCH_MASTER", out achieved) && achieved);
+
+        // the mission left midway, as the pause menu's quit to the title screen leaves it
+        controller.CleanUpMissionOnExit();
     }
 
     [Fact]
