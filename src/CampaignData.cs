@@ -425,6 +425,8 @@ public class CampaignData
         }
         currentlyLoadedCampaign.LoadedGameDataBundles.Clear();
 
+        currentlyLoadedCampaign.UnloadLoadedBackgroundAssetBundle();
+
         currentlyLoadedCampaign = null;
     }
 }
