@@ -24,8 +24,8 @@ public abstract class DialogUIBase : MonoBehaviour
 
 		List<dfTweenGroup> allTweenGroups = new List<dfTweenGroup>();
 		GameUtils.GetAllComponentsOfTypeFromChildrenRecursive(DialogControl.transform, allTweenGroups);
-        ShowTween = allTweenGroups.Where(x => x.TweenName == "ShowDialog").Single();
-        HideTween = allTweenGroups.Where(x => x.TweenName == "HideDialog").Single();
+        ShowTween = allTweenGroups.Where(x => x.TweenName == "ShowDialog").SingleOrDefault();
+        HideTween = allTweenGroups.Where(x => x.TweenName == "HideDialog").SingleOrDefault();
 
         DarkenUIUnderDialog = true;
 
@@ -96,7 +96,7 @@ public abstract class DialogUIBase : MonoBehaviour
         {
             UpdateDialog();
 
-            if (CanQuitWithEscKey && !ShowTween.IsPlaying && Input.GetKeyDown(KeyCode.Escape))
+            if (CanQuitWithEscKey && (!ShowTween || !ShowTween.IsPlaying) && Input.GetKeyDown(KeyCode.Escape))
             {
                 OnCloseDialogButton_DiscardChangesClicked();
             }
