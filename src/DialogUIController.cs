@@ -223,6 +223,9 @@ public class DialogUIController : MonoBehaviour
         if (CurrentDialogOpen == DialogUIs[(int)dialogType])
             return; // already open
 
+        if (CurrentDialogOpen)
+            CurrentDialogOpen.HideDialog();
+
         CurrentDialogOpen = DialogUIs[(int)dialogType];
         CurrentDialogOpen.ShowDialog();
     }
