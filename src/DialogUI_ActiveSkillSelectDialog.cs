@@ -303,7 +303,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 	private void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value)
 	{
 		OnScrollAreaMove(value - prevScrollValue);
-		prevScrollValue = value;
+		prevScrollValue.x = value.x;
 	}
 
 	protected override void UpdateDialog()
@@ -463,7 +463,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 		}
 		bool flag = posChange.y < 0f;
 		float num = Mathf.Abs(posChange.y);
-		while (num > 0f)
+		while (num >= ScrollPanel.ScrollWheelAmount)
 		{
 			for (int i = 0; i < ScrollListItems.Count; i++)
 			{
@@ -471,6 +471,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 				ScrollListItems[i].ItemIndex += ((!flag) ? 1 : (-1));
 			}
 			num -= ScrollPanel.ScrollWheelAmount;
+			prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
 		}
 		RebuildScrollAreaContents();
 	}

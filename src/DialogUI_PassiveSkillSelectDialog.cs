@@ -294,7 +294,7 @@ public class DialogUI_PassiveSkillSelectDialog : DialogUIBase
     void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value)
     {
         OnScrollAreaMove(value - prevScrollValue);
-        prevScrollValue = value;
+        prevScrollValue.x = value.x;
     }
 
     protected override void UpdateDialog()
@@ -474,7 +474,7 @@ public class DialogUI_PassiveSkillSelectDialog : DialogUIBase
         }
         bool scrolledUpOneRow = posChange.y < 0.0f;
         float numScrollAmountsMoved = Mathf.Abs(posChange.y);
-        while (numScrollAmountsMoved > 0.0f)
+        while (numScrollAmountsMoved >= ScrollPanel.ScrollWheelAmount)
         {
             for (int a = 0; a < ScrollListItems.Count; a++)
             {
@@ -482,6 +482,7 @@ public class DialogUI_PassiveSkillSelectDialog : DialogUIBase
                 ScrollListItems[a].ItemIndex += scrolledUpOneRow ? -1 : 1;
             }
             numScrollAmountsMoved -= ScrollPanel.ScrollWheelAmount;
+            prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
         }
 
         RebuildScrollAreaContents();        

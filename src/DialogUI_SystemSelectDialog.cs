@@ -548,7 +548,7 @@ public class DialogUI_SystemSelectDialog : DialogUIBase {
     //Function called when the scroll position changes
     private void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value) {
         OnScrollAreaMove(value - prevScrollValue);
-        prevScrollValue = value;
+        prevScrollValue.x = value.x;
     }
 
     //Per-frame update function
@@ -798,13 +798,14 @@ public class DialogUI_SystemSelectDialog : DialogUIBase {
 
         bool scrollUp = posChange.y<0;//Scroll up will be negative, because we're moving our window "down" AKA elements "upwards" from its perspective
         float distanceMoving = Mathf.Abs(posChange.y);
-        while (distanceMoving >0) {
+        while (distanceMoving >= ScrollPanel.ScrollWheelAmount) {
             for (int i = 0; i < ScrollListItems.Count; ++i) {
                 ScrollListItems[i].MainPanel.RelativePosition = new Vector3(ScrollListItems[i].MainPanel.RelativePosition.x, ScrollListItems[i].MainPanel.RelativePosition.y + ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y), ScrollListItems[i].MainPanel.RelativePosition.z);
                 ScrollListItems[i].ItemIndex += scrollUp ? -1 : 1;                
             }
 
             distanceMoving -= ScrollPanel.ScrollWheelAmount;
+            prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
         }
         RebuildScrollAreaContents();
     }

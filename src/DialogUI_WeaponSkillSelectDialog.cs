@@ -557,7 +557,7 @@ public class DialogUI_WeaponSkillSelectDialog : DialogUIBase
     void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value)
     {
         OnScrollAreaMove( value - prevScrollValue );
-        prevScrollValue = value;
+        prevScrollValue.x = value.x;
     }
 
     //--------------------------------------------------------------------------------------------------
@@ -873,7 +873,7 @@ public class DialogUI_WeaponSkillSelectDialog : DialogUIBase
 
         float totalChange = Mathf.Abs( posChange.y );
 
-        while ( totalChange > 0.0f )
+        while ( totalChange >= ScrollPanel.ScrollWheelAmount )
         {
             for ( int i = 0; i < ScrollListItems.Count; ++i )
             {
@@ -882,6 +882,7 @@ public class DialogUI_WeaponSkillSelectDialog : DialogUIBase
             }
 
             totalChange -= ScrollPanel.ScrollWheelAmount;
+            prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
         }
 
         RebuildScrollAreaContents();

@@ -324,7 +324,7 @@ public class DialogUI_WorkshopDialog : DialogUIBase
     private void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value)
     {
         OnScrollAreaMove(value - prevScrollValue);
-        prevScrollValue = value;
+        prevScrollValue.x = value.x;
     }
     //! @brief Whenever the dialog is updated, this will set the condition of the BuyButton based off of the item being selected and if the player can actually afford it
     protected override void UpdateDialog()
@@ -631,7 +631,7 @@ public class DialogUI_WorkshopDialog : DialogUIBase
 
         bool isScrollingUp = posChange.y < 0;
         float executionCount = Mathf.Abs(posChange.y);
-        while (executionCount > 0)
+        while (executionCount >= ScrollPanel.ScrollWheelAmount)
         {
             for (int i = 0; i < ScrollListItems.Count; i++)
             {
@@ -641,6 +641,7 @@ public class DialogUI_WorkshopDialog : DialogUIBase
                 ScrollListItems[i].ItemIndex += isScrollingUp ? -1 : 1;
             }
             executionCount -= ScrollPanel.ScrollWheelAmount;
+            prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
         }
 
         RebuildScrollAreaContents();

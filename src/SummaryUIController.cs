@@ -584,7 +584,7 @@ public class SummaryUIController : MonoBehaviour
 	void ScrollPanel_ScrollPositionChanged(dfControl control, Vector2 value)
 	{
 		OnScrollAreaMove(value - prevScrollValue);
-		prevScrollValue = value;
+		prevScrollValue.x = value.x;
 	}
 
 	private void ResetScrollPanel()
@@ -669,7 +669,7 @@ public class SummaryUIController : MonoBehaviour
 		bool scrollUp = posChange.y < 0;
 
 		float yChange = Mathf.Abs(posChange.y);
-		while (yChange > 0.0f)
+		while (yChange >= LootScrollPanel.ScrollWheelAmount)
 		{
 			for (int i = 0; i < LootScrollListItems.Count; i++)
 			{
@@ -679,6 +679,7 @@ public class SummaryUIController : MonoBehaviour
 			}
 
 			yChange -= LootScrollPanel.ScrollWheelAmount;
+			prevScrollValue.y += LootScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
 		}
 
 		RebuildScrollAreaContents();
