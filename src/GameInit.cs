@@ -56,10 +56,7 @@ public class GameInit : MonoBehaviour
         {
 
             var e = InitCoreSystemsCoroutine();
-            while (e.MoveNext())
-            {
-                //just finish
-            }
+            GlobalSystemsUpdater.StartCoroutineOnGlobalUpdater(e);
 
             GlobalSystemsUpdater.StartCoroutineOnGlobalUpdater(Debug_RefreshAllLayouts());
         }
