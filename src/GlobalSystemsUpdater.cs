@@ -70,6 +70,10 @@ public class GlobalSystemsUpdater : MonoBehaviour
             {
                 // checks if one was accidentally hooked up in scene, otherwise finds in scene
                 instance = (GlobalSystemsUpdater)FindObjectOfType(typeof(GlobalSystemsUpdater));
+                if (instance != null)
+                {
+                    DontDestroyOnLoad(instance.gameObject);
+                }
 
                 // checks for duplicates
                 if (FindObjectsOfType(typeof(GlobalSystemsUpdater)).Length > 1)
