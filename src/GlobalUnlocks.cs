@@ -428,6 +428,12 @@ public class GlobalUnlocks : ScriptableObject
         while (returnNextUnlockItem.ItemType == UnlockItem.UnlockItemType.None)
         {
             LevelOfUnlockItem++;
+            if (LevelOfUnlockItem - 2 >= this.GlobalUnlockItems.Count)
+            {
+                // no further unlocks available
+                LevelOfUnlockItem = -1;
+                return null;
+            }
             returnNextUnlockItem = this.GlobalUnlockItems[LevelOfUnlockItem-2];
         }
 
