@@ -18,8 +18,8 @@ public abstract class HangerUIMainScreenBase : MonoBehaviour
 
         List<dfTweenGroup> tweens = new List<dfTweenGroup>();
         GameUtils.GetAllComponentsOfTypeFromChildrenRecursive(MainScreenControl.transform, tweens);
-        ShowTween = tweens.Where(x => x.TweenName == "ShowScreen").Single();
-        HideTween = tweens.Where(x => x.TweenName == "HideScreen").Single();
+        ShowTween = tweens.Where(x => x.TweenName == "ShowScreen").FirstOrDefault();
+        HideTween = tweens.Where(x => x.TweenName == "HideScreen").FirstOrDefault();
 
         if (ShowTween)
         {
