@@ -42,13 +42,18 @@ public class LootTable : ScriptableObject
         for(int i = 0; i < lootTables.Count; i++)
         {
             chosenLevel = -1;
+            List<LootTableItem> chosenItems = null;
             for (int j = 0; j < lootTables[i].LootTableLevelItems.Count; j++)
             {
                 if (missionLevel >= lootTables[i].LootTableLevelItems[j].LevelToUseAt && chosenLevel < lootTables[i].LootTableLevelItems[j].LevelToUseAt)
                 {
-                    finalLootList.AddRange(lootTables[i].LootTableLevelItems[j].LootTableItems);
+                    chosenItems = lootTables[i].LootTableLevelItems[j].LootTableItems;
                     chosenLevel = lootTables[i].LootTableLevelItems[j].LevelToUseAt;
                 }
+            }
+            if (chosenItems != null)
+            {
+                finalLootList.AddRange(chosenItems);
             }
         }
 
@@ -93,6 +98,10 @@ public class LootTable : ScriptableObject
         itemsToChooseFrom.RemoveAll(x =>
         {
             bool isItemLocked = false;
+            if (x.ObjectToGive == null)
+            {
+                return isItemLocked;
+            }
             switch (x.LootItemType)
             {
                 case LootType.WeaponSubsystem:
