@@ -612,14 +612,14 @@ public class MatchGrid
             linkNodeW = 0;
         }
 
-        totalSpawnWeights += energyNodeW * this.spawnRateMultiplier[(int)NodeType.Energy];
-        totalSpawnWeights += coolantNodeW * this.spawnRateMultiplier[(int)NodeType.Coolant];
-        totalSpawnWeights += ammoNodeW * this.spawnRateMultiplier[(int)NodeType.Ammo];
-        totalSpawnWeights += repairNodeW * this.spawnRateMultiplier[(int)NodeType.Repair];
-        totalSpawnWeights += linkNodeW * this.spawnRateMultiplier[(int)NodeType.Link];
-        totalSpawnWeights += overdriveNodeW * this.spawnRateMultiplier[(int)NodeType.Overdrive];
-        totalSpawnWeights += scrapNodeW * this.spawnRateMultiplier[(int)NodeType.Scrap];
-        totalSpawnWeights += resourceNodeW * this.spawnRateMultiplier[ (int)NodeType.MissionResource ];
+        totalSpawnWeights += (energyNodeW *= this.spawnRateMultiplier[(int)NodeType.Energy]);
+        totalSpawnWeights += (coolantNodeW *= this.spawnRateMultiplier[(int)NodeType.Coolant]);
+        totalSpawnWeights += (ammoNodeW *= this.spawnRateMultiplier[(int)NodeType.Ammo]);
+        totalSpawnWeights += (repairNodeW *= this.spawnRateMultiplier[(int)NodeType.Repair]);
+        totalSpawnWeights += (linkNodeW *= this.spawnRateMultiplier[(int)NodeType.Link]);
+        totalSpawnWeights += (overdriveNodeW *= this.spawnRateMultiplier[(int)NodeType.Overdrive]);
+        totalSpawnWeights += (scrapNodeW *= this.spawnRateMultiplier[(int)NodeType.Scrap]);
+        totalSpawnWeights += (resourceNodeW *= this.spawnRateMultiplier[ (int)NodeType.MissionResource ]);
 
         float rnd = UnityEngine.Random.Range(0f, totalSpawnWeights);
 
@@ -681,9 +681,9 @@ public class MatchGrid
         bool foundPossibleMatch = false;
 
         //outer loop vertical, inner loop horizontal
-        for (int v = 0; v < 6; v++)
+        for (int v = 0; v < GridSizeY; v++)
         {
-            for (int h = 0; h < 6; h++)
+            for (int h = 0; h < GridSizeX; h++)
             {
 
                 checkedNodes.Clear();
@@ -727,11 +727,11 @@ public class MatchGrid
                     continue;
                 }
 
-                if (newX < 0 || newX > 5)
+                if (newX < 0 || newX > GridSizeX - 1)
                 {
                     continue;
                 }
-                if (newY < 0 || newY > 5)
+                if (newY < 0 || newY > GridSizeY - 1)
                 {
                     continue;
                 }
