@@ -1052,7 +1052,7 @@ public class MechData {
         int maxToCurrentHealthDifference = GetSubsystemMaxHealth(subsystem) - GetSubsystemCurrentHealth(subsystem);
 
         //dividing by 0 does not work
-        if (maxToCurrentHealthDifference == 0) {
+        if (maxToCurrentHealthDifference == 0 || amountOfHealthGained <= 0) {
             return 0;
         }
 
