@@ -39,6 +39,11 @@ public class MechDeathParticleController : MonoBehaviour
     
     public void FireDeathParticleSystem()
     {
+        if (DeathParticleSystemPool == null || DeathParticleSystem == null)
+        {
+            return;
+        }
+
         GameObject particleSystem = DeathParticleSystemPool.AllocateNewInstanceFromPool();
         particleSystem.transform.position = DeathParticleSystem.transform.position;
         particleSystem.transform.rotation = DeathParticleSystem.transform.rotation;
