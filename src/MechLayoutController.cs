@@ -436,7 +436,6 @@ public class MechLayoutController : MonoBehaviour
             Vector3 offsetPosition = new Vector3(BonesToOffset[index].LocalPosOffset.x, BonesToOffset[index].LocalPosOffset.y, BonesToOffset[index].LocalPosOffset.z);
             BonesToOffset[index].BoneTransform.localPosition = BonesToOffset[index].BoneTransform.localPosition + offsetPosition;
             BonesToOffset[index].BoneTransform.localRotation = Quaternion.Euler(BonesToOffset[index].BoneTransform.localRotation.eulerAngles.x + BonesToOffset[index].LocalRotOffset.x, BonesToOffset[index].BoneTransform.localRotation.eulerAngles.y + BonesToOffset[index].LocalRotOffset.y, BonesToOffset[index].BoneTransform.localRotation.eulerAngles.z + BonesToOffset[index].LocalRotOffset.z);
-            BonesToOffset[index].BoneTransform.localRotation = Quaternion.Euler(BonesToOffset[index].BoneTransform.localRotation.eulerAngles.x + BonesToOffset[index].LocalRotOffset.x, BonesToOffset[index].BoneTransform.localRotation.eulerAngles.y + BonesToOffset[index].LocalRotOffset.y, BonesToOffset[index].BoneTransform.localRotation.eulerAngles.z + BonesToOffset[index].LocalRotOffset.z);
         }
 
     }
