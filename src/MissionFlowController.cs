@@ -690,7 +690,7 @@ public class MissionFlowController : MonoBehaviour
         bool lastMission = CampaignData.CurrentCampaign.CampaignPhases.GetIsMissionIsLastMissionInCampaign(PlayerCampaignData.Instance.CurrentMissionNumber);
 
         // steam achivements
-        if (PlayerCampaignData.Instance.CurrentActiveMissionDetails.IsTutorialMission == false && CurrentMissionResultState != MissionResultState.GameOver)
+        if (PlayerCampaignData.Instance.CurrentActiveMissionDetails.IsTutorialMission == false && CurrentMissionResultState == MissionResultState.Win)
         {
             CheckForSteamAchivementOnMissionEnd();
         }
