@@ -5,7 +5,7 @@ using System.Linq;
 [System.Serializable]
 public class ProgressionSettings : ScriptableObject
 {
-	[SerializeField]
+	[System.Serializable]
 	public class AbilitiesToAddToLevelUpPoolAtLevel
 	{
 		public AbilityDefinition AbilityToAdd;
@@ -363,7 +363,7 @@ public class ProgressionSettings : ScriptableObject
 		int totalXPAtLevel = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalXPNeededForLevel(currentLevel);
 		int xpForCurrentLevel = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalXPNeededForLevel(currentLevel + 1) - totalXPAtLevel;
 		int xpAboveLevel = totalXP - totalXPAtLevel;
-		return (float)xpAboveLevel / (float)xpForCurrentLevel;
+		return xpForCurrentLevel > 0 ? (float)xpAboveLevel / (float)xpForCurrentLevel : 1f;
 	}
 	
 	public float GetProgressToNextGlobalLevel(int totalGLobalXP)
@@ -372,7 +372,7 @@ public class ProgressionSettings : ScriptableObject
 		int totalXPAtLevel = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalGlobalXPNeededForGlobalLevel(currentLevel);
 		int xpForCurrentLevel = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalGlobalXPNeededForGlobalLevel(currentLevel + 1) - totalXPAtLevel;
 		int xpAboveLevel = totalGLobalXP - totalXPAtLevel;
-		return (float)xpAboveLevel / (float)xpForCurrentLevel;
+		return xpForCurrentLevel > 0 ? (float)xpAboveLevel / (float)xpForCurrentLevel : 1f;
 	}
 	
 	public int GetTotalGlobalXPNeededForGlobalLevel(int globalLevel)

@@ -113,6 +113,12 @@ public class CampaignTests
         Assert.Equal("ABL_ShieldBoost", data.PlayerMechData.ShieldSubsystem_EquippedPassiveAbility.name);
         Assert.Contains(data.CurrentlyOwnedAbilities, x => x.name == "ABL_ShieldBoost");
         Assert.Equal(2, data.AbilitiesOfferedForCurrentLevelUp.Length);
+
+        // at the last level the top bar's XP bar stays full
+        ProgressionSettings progression = CampaignData.CurrentCampaign.CampaignProgressionSettings;
+        data.TotalXP = progression.GetTotalXPNeededForLevel(progression.MaxPlayerLevel);
+        Assert.Equal(progression.MaxPlayerLevel, data.CurrentLevel);
+        Assert.Equal(1f, data.ProgressToNextLevel);
     }
 
     [Fact]
