@@ -165,16 +165,16 @@ public class SaveSystem
         if (dict.TryGetValue(prefix + " ObjectType", out targetObject))
         {
             Type destType = Type.GetType(targetObject as string);
-            if (destType.Equals(typeOfInstance))
+            if (destType != null && typeOfInstance != null && typeOfInstance.IsAssignableFrom(destType))
             {
                 // if it's an object then enumerate all of it's fields and generate these as well (structs also contained in this category)
-                targetObject = Activator.CreateInstance(typeOfInstance);
-                IEnumerable<FieldInfo> destFields = GetSerialisableFields(typeOfInstance);
+                targetObject = Activator.CreateInstance(destType);
+                IEnumerable<FieldInfo> destFields = GetSerialisableFields(destType);
                 foreach (FieldInfo field in destFields)
                 {
                     object fieldValue = FromDictionary(prefix + "." + field.Name, dict, field.FieldType);
                     // if the value loaded didn't match the expected type set the value to default
-                    if (fieldValue != null && fieldValue.GetType() != field.FieldType)
+                    if (fieldValue != null && !field.FieldType.IsAssignableFrom(fieldValue.GetType()))
                     {
                         fieldValue = GetDefaultValueForType(field.FieldType);
                     }
