@@ -25,6 +25,7 @@ public class ShakeManager
 
     public void SetGroupShaking(ShakeGroupID groupID, float startingShakeIntensity, float shakeDecayPerSecond)
     {
+        if (shakeGroupData[(int)groupID].shakeIntensity <= 0.0f) shakeGroupData[(int)groupID].shakeDecayPerSecond = 0.0f;
         shakeGroupData[(int)groupID].shakeIntensity = Mathf.Max(startingShakeIntensity, shakeGroupData[(int)groupID].shakeIntensity);
         shakeGroupData[(int)groupID].shakeDecayPerSecond = Mathf.Max(shakeDecayPerSecond, shakeGroupData[(int)groupID].shakeDecayPerSecond);
     }
