@@ -274,7 +274,7 @@ public class TwentyPercentChanceShotDamageReflectedUpToShieldRating : AbilityLog
         {
             //what are we hitting
             int totalDamagedBeenTaken = damageAbsorbedByShieldsForWeaponAArea + damageAbsorbedByShieldsForWeaponBArea + damageAbsorbedByShieldsForShieldArea + damageAbsorbedByShieldsForMovementArea;
-            int shieldedDamageBeenTaken = Mathf.Min(totalDamagedBeenTaken, OwnerMechData.Mech_CurrentShieldValue);
+            int shieldedDamageBeenTaken = Mathf.FloorToInt(Mathf.Min(totalDamagedBeenTaken, OwnerMechData.Mech_CurrentShieldValue) * 0.1f);
 
             if (shieldedDamageBeenTaken > 0)
             {
