@@ -20,7 +20,7 @@ public class SpawnPrefabOnEvent : UnityEventResponderBehaviourBase
 
         if(PrefabToSpawn != null)
         {
-            GameObject Instance = (GameObject)Instantiate(PrefabToSpawn, SpawnOffset, SpawnRotation);
+            GameObject Instance = (GameObject)Instantiate(PrefabToSpawn, transform.position + SpawnOffset, SpawnRotation);
             Instance.transform.parent = transform;
         }
     }
