@@ -740,10 +740,10 @@ public class SummaryUIController : MonoBehaviour
 		switch (weaponToShow.WeaponType)
 		{
 			case WeaponSubsystemDefinition.WeaponSubsystemType.Energy:
-				weaponTypeText = "Energy";
+				if (string.IsNullOrEmpty(weaponTypeText)) weaponTypeText = "Energy";
 				break;
 			case WeaponSubsystemDefinition.WeaponSubsystemType.Projectile:
-				weaponTypeText = "Projectile";
+				if (string.IsNullOrEmpty(weaponTypeText)) weaponTypeText = "Projectile";
 				break;
 		}
 
