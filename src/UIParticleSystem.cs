@@ -156,7 +156,7 @@ public class UIParticleSystem : MonoBehaviour {
 		
 		if( parentUIControl != null )
 		{
-			particleOpacityWithUIOpacity *= parentUIControl.IsVisible ? particleOpacityWithUIOpacity * parentUIControl.CalculateOpacity() : 0.0f;
+			particleOpacityWithUIOpacity *= parentUIControl.IsVisible ? parentUIControl.CalculateOpacity() : 0.0f;
 		}
 
 		if(particleOpacityWithUIOpacity <= 0.0f && particleSystemPlaying && !particleSystemPaused)
