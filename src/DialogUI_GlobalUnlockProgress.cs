@@ -79,16 +79,16 @@ public class DialogUI_GlobalUnlockProgress : DialogUIBase
     this.GlobalXPLabel.Text = IroncastPersistentData.Instance.CurrentGlobalLevel.ToString();
     int gXpForCurrentLevel = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalGlobalXPNeededForGlobalLevel(IroncastPersistentData.Instance.CurrentGlobalLevel);
     int gAmountOfXpNeededForNextGlobalUnlock = CampaignData.CurrentCampaign.CampaignProgressionSettings.GetTotalGlobalXPNeededForGlobalLevel(IroncastPersistentData.Instance.CurrentGlobalLevel + 1) - gXpForCurrentLevel;
-    int num = IroncastPersistentData.Instance.TotalGlobalXP - gXpForCurrentLevel;
+    int gXpAboveCurrentLevel = IroncastPersistentData.Instance.TotalGlobalXP - gXpForCurrentLevel;
     this.GlobalXPRemaining.IsVisible = IroncastPersistentData.Instance.CurrentGlobalLevel < CampaignData.CurrentCampaign.CampaignProgressionSettings.MaxGlobalLevel;
-    this.GlobalXPRemaining.Text = string.Format("{0}/{1}", (object) num, (object) gAmountOfXpNeededForNextGlobalUnlock);
-    this.XpEarnedLastCampaignLabel.Text = string.Format("[color #ffe3a8]{0} [/color][sprite XP_plaque][color #afaaba]{1:n0}[/color]", (object) this.XpEarnedLastCampaignLocID.GetLocalisedString(), (object) IroncastPersistentData.Instance.XPEarnedLastCampaign);
+    this.GlobalXPRemaining.Text = string.Format("{0}/{1}", gXpAboveCurrentLevel, gAmountOfXpNeededForNextGlobalUnlock);
+    this.XpEarnedLastCampaignLabel.Text = string.Format("[color #ffe3a8]{0} [/color][sprite XP_plaque][color #afaaba]{1:n0}[/color]", this.XpEarnedLastCampaignLocID.GetLocalisedString(), IroncastPersistentData.Instance.XPEarnedLastCampaign);
     this.EquipmentIcon.IsVisible = false;
     this.ActiveAbilityIcon.IsVisible = false;
     this.PassiveAbilityIcon.IsVisible = false;
     this.CommanderIroncastIcon.IsVisible = false;
-    this.ActiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
-    this.PassiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
+    this.ActiveAbilityToolTipData.AbilityData = null;
+    this.PassiveAbilityToolTipData.AbilityData = null;
     this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon(null);
     this.ShieldToolTipData.SetTooltipDataAsUnequippedShield(null);
     this.MovementToolTipData.SetTooltipDataAsUnequippedMovement(null);
@@ -101,28 +101,28 @@ public class DialogUI_GlobalUnlockProgress : DialogUIBase
     }
     else
     {
-      this.NextUnlockAtLvlText.Text = string.Format(this.GlobalUnlockItemUnlockedLocID.GetLocalisedString(), (object) LevelForNextItem);
+      this.NextUnlockAtLvlText.Text = string.Format(this.GlobalUnlockItemUnlockedLocID.GetLocalisedString(), LevelForNextItem);
       switch (nextUnlockItem.ItemType)
       {
         case GlobalUnlocks.UnlockItem.UnlockItemType.WeaponSubsystem:
           this.EquipmentIcon.IsVisible = true;
           this.EquipmentIcon.Texture = nextUnlockItem.WeaponSubsystemToUnlock.WeaponIcon;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionWeaponLocID.GetLocalisedString(), (object) nextUnlockItem.WeaponSubsystemToUnlock.WeaponSystemName);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionWeaponLocID.GetLocalisedString(), nextUnlockItem.WeaponSubsystemToUnlock.WeaponSystemName);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.ShieldSubsystem:
           this.EquipmentIcon.IsVisible = true;
           this.EquipmentIcon.Texture = nextUnlockItem.ShieldSubsystemToUnlock.ShieldIcon;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionShieldLocID.GetLocalisedString(), (object) nextUnlockItem.ShieldSubsystemToUnlock.ShieldSystemName);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionShieldLocID.GetLocalisedString(), nextUnlockItem.ShieldSubsystemToUnlock.ShieldSystemName);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.MovementSubsystem:
           this.EquipmentIcon.IsVisible = true;
           this.EquipmentIcon.Texture = nextUnlockItem.MovementSubsystemToUnlock.MovementIcon;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionDrivesLocID.GetLocalisedString(), (object) nextUnlockItem.MovementSubsystemToUnlock.MovementSystemName);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionDrivesLocID.GetLocalisedString(), nextUnlockItem.MovementSubsystemToUnlock.MovementSystemName);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.EquipmentCategory:
           this.EquipmentIcon.IsVisible = true;
           this.EquipmentIcon.Texture = nextUnlockItem.EquipmentCategoryUnlockIcon;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionEquipmentGroupLocID.GetLocalisedString(), (object) nextUnlockItem.EquipmentCategoryName);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionEquipmentGroupLocID.GetLocalisedString(), nextUnlockItem.EquipmentCategoryName);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.Ability:
           switch (nextUnlockItem.AbilityToUnlock.AbilityType)
@@ -131,45 +131,45 @@ public class DialogUI_GlobalUnlockProgress : DialogUIBase
               this.ActiveAbilityIcon.IsVisible = true;
               this.ActiveAbilityIcon.Texture = nextUnlockItem.AbilityToUnlock.AbilityIcon;
               this.ActiveAbilityToolTipData.AbilityData = nextUnlockItem.AbilityToUnlock;
-              this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionAbilityLocID.GetLocalisedString(), (object) nextUnlockItem.AbilityToUnlock.AbilityName);
+              this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionAbilityLocID.GetLocalisedString(), nextUnlockItem.AbilityToUnlock.AbilityName);
               break;
             case AbilityDefinition.AbilityTypes.Passive:
               this.PassiveAbilityIcon.IsVisible = true;
               this.PassiveAbilityIcon.Texture = nextUnlockItem.AbilityToUnlock.AbilityIcon;
               this.PassiveAbilityToolTipData.AbilityData = nextUnlockItem.AbilityToUnlock;
-              this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionAugmentationLocID.GetLocalisedString(), (object) nextUnlockItem.AbilityToUnlock.AbilityName);
+              this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionAugmentationLocID.GetLocalisedString(), nextUnlockItem.AbilityToUnlock.AbilityName);
               break;
           }
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.StartingHPBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.StartingHealthUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionStartingHPBoostLocID.GetLocalisedString(), (object) nextUnlockItem.HpStatBoostAmount);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionStartingHPBoostLocID.GetLocalisedString(), nextUnlockItem.HpStatBoostAmount);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.LevelUpHPBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.LevelUpHealthUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionHpOnRankUpBoostLocID.GetLocalisedString(), (object) nextUnlockItem.HpStatBoostAmount);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionHpOnRankUpBoostLocID.GetLocalisedString(), nextUnlockItem.HpStatBoostAmount);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.Commander:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = nextUnlockItem.CommanderToUnlock.CommanderSmallCharSelectPortrait;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionCommanderLocID.GetLocalisedString(), (object) nextUnlockItem.CommanderToUnlock.GetCommanderFullName());
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionCommanderLocID.GetLocalisedString(), nextUnlockItem.CommanderToUnlock.GetCommanderFullName());
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.Ironcast:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = nextUnlockItem.IroncastToUnlock.MechBlueprint.ChassisToChooseFrom[0].MechIcon;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionIroncastLocID.GetLocalisedString(), (object) nextUnlockItem.IroncastToUnlock.MechName);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionIroncastLocID.GetLocalisedString(), nextUnlockItem.IroncastToUnlock.MechName);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.XPBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.XPBoostUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionXPBoostLocID.GetLocalisedString(), (object) nextUnlockItem.XPScrapPercentageBoost);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionXPBoostLocID.GetLocalisedString(), nextUnlockItem.XPScrapPercentageBoost);
           break;
         case GlobalUnlocks.UnlockItem.UnlockItemType.ScrapBoost:
           this.CommanderIroncastIcon.IsVisible = true;
           this.CommanderIroncastIcon.Texture = this.ScrapBoostUnlockTexture;
-          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionScrapBoostLocID.GetLocalisedString(), (object) nextUnlockItem.XPScrapPercentageBoost);
+          this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockUnlockDescriptionScrapBoostLocID.GetLocalisedString(), nextUnlockItem.XPScrapPercentageBoost);
           break;
       }
     }

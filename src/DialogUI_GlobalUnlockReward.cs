@@ -75,8 +75,8 @@ public class DialogUI_GlobalUnlockReward : DialogUIBase
     this.ActiveAbilityIcon.IsVisible = false;
     this.PassiveAbilityIcon.IsVisible = false;
     this.CommanderIroncastIcon.IsVisible = false;
-    this.ActiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
-    this.PassiveAbilityToolTipData.AbilityData = (AbilityDefinition) null;
+    this.ActiveAbilityToolTipData.AbilityData = null;
+    this.PassiveAbilityToolTipData.AbilityData = null;
     this.WeaponToolTipData.SetTooltipDataAsUnequippedWeapon(null);
     this.ShieldToolTipData.SetTooltipDataAsUnequippedShield(null);
     this.MovementToolTipData.SetTooltipDataAsUnequippedMovement(null);
@@ -129,37 +129,37 @@ public class DialogUI_GlobalUnlockReward : DialogUIBase
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.StartingHealthUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogPermStatsBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainStartingHPLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.HpStatBoostAmount);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainStartingHPLocText.GetLocalisedString(), this.ItemBeenUnlocked.HpStatBoostAmount);
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.LevelUpHPBoost:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.LevelUpHealthUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogPermStatsBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainedHPOnLevelUpLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.HpStatBoostAmount);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainedHPOnLevelUpLocText.GetLocalisedString(), this.ItemBeenUnlocked.HpStatBoostAmount);
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.Commander:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.ItemBeenUnlocked.CommanderToUnlock.CommanderSmallCharSelectPortrait;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewCommanderLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format("{0}", (object) this.ItemBeenUnlocked.CommanderToUnlock.GetCommanderFullName());
+        this.ItemToUnlockDescription.Text = string.Format("{0}", this.ItemBeenUnlocked.CommanderToUnlock.GetCommanderFullName());
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.Ironcast:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.ItemBeenUnlocked.IroncastToUnlock.MechBlueprint.ChassisToChooseFrom[0].MechIcon;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewIroncastLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format("{0}", (object) this.ItemBeenUnlocked.IroncastToUnlock.MechName);
+        this.ItemToUnlockDescription.Text = string.Format("{0}", this.ItemBeenUnlocked.IroncastToUnlock.MechName);
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.XPBoost:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.XPBoostUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewPermXPBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainXPLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.XPScrapPercentageBoost);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainXPLocText.GetLocalisedString(), this.ItemBeenUnlocked.XPScrapPercentageBoost);
         break;
       case GlobalUnlocks.UnlockItem.UnlockItemType.ScrapBoost:
         this.CommanderIroncastIcon.IsVisible = true;
         this.CommanderIroncastIcon.Texture = this.ScrapBoostUnlockTexture;
         this.ItemToUnlockType.Text = this.GlobalUnlockRewardDialogNewPermScrapBoostLocText.GetLocalisedString();
-        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainScrapLocText.GetLocalisedString(), (object) this.ItemBeenUnlocked.XPScrapPercentageBoost);
+        this.ItemToUnlockDescription.Text = string.Format(this.GlobalUnlockRewardDialogGainScrapLocText.GetLocalisedString(), this.ItemBeenUnlocked.XPScrapPercentageBoost);
         break;
     }
   }
