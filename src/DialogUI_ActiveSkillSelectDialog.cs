@@ -157,7 +157,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 	private void OnDropAbilityOnSlot(dfControl control, dfDragEventArgs dragEvent)
 	{
 		ItemElements itemElements = (ItemElements)dragEvent.Data;
-		bool flag = false;
+		bool wasEquipped = false;
 		if (control == AbilityAEquipSlot)
 		{
 			if (AbilityBEquipped == AbilitiesEquipable[itemElements.ItemIndex])
@@ -170,7 +170,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 			}
 			AbilityAEquipped = AbilitiesEquipable[itemElements.ItemIndex];
 			SoundSettings.PlaySound(SoundSettings.GameSFX.HangerUIDropItemOnEquipSlot);
-			flag = true;
+			wasEquipped = true;
 		}
 		else if (control == AbilityBEquipSlot)
 		{
@@ -184,7 +184,7 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 			}
 			AbilityBEquipped = AbilitiesEquipable[itemElements.ItemIndex];
 			SoundSettings.PlaySound(SoundSettings.GameSFX.HangerUIDropItemOnEquipSlot);
-			flag = true;
+			wasEquipped = true;
 		}
 		else if (control == AbilityCEquipSlot)
 		{
@@ -198,9 +198,9 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 			}
 			AbilityCEquipped = AbilitiesEquipable[itemElements.ItemIndex];
 			SoundSettings.PlaySound(SoundSettings.GameSFX.HangerUIDropItemOnEquipSlot);
-			flag = true;
+			wasEquipped = true;
 		}
-		if (flag)
+		if (wasEquipped)
 		{
 			itemElements.PanelButton.RelativePosition = itemElements.ButtonOriginalPosOnDialogControl;
 			itemElements.AbilityIcon.RelativePosition = itemElements.SpriteOriginalPosOnDialogControl;
@@ -406,20 +406,20 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 
 	protected override void OnBeforeHideDialog(bool saveChanges)
 	{
-		bool flag = false;
+		bool writeChanges = false;
 		if (saveChanges)
 		{
 			PlayerCampaignData.Instance.PlayerMechData.SetNewActiveAbility(AbilityAEquipped, 1);
 			PlayerCampaignData.Instance.PlayerMechData.SetNewActiveAbility(AbilityBEquipped, 2);
 			PlayerCampaignData.Instance.PlayerMechData.SetNewActiveAbility(AbilityCEquipped, 3);
-			flag = true;
+			writeChanges = true;
 		}
 		if (PlayerCampaignData.Instance.NewActiveAbilities.Count > 0)
 		{
-			flag = true;
+			writeChanges = true;
 			PlayerCampaignData.Instance.NewActiveAbilities.Clear();
 		}
-		if (flag)
+		if (writeChanges)
 		{
 			SaveSystem.Instance.SaveCampaignData();
 		}
@@ -461,16 +461,16 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 		{
 			return;
 		}
-		bool flag = posChange.y < 0f;
-		float num = Mathf.Abs(posChange.y);
-		while (num >= ScrollPanel.ScrollWheelAmount)
+		bool scrollUp = posChange.y < 0f;
+		float distanceMoving = Mathf.Abs(posChange.y);
+		while (distanceMoving >= ScrollPanel.ScrollWheelAmount)
 		{
 			for (int i = 0; i < ScrollListItems.Count; i++)
 			{
 				ScrollListItems[i].MainPanel.RelativePosition = new Vector3(ScrollListItems[i].MainPanel.RelativePosition.x, ScrollListItems[i].MainPanel.RelativePosition.y + ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y), ScrollListItems[i].MainPanel.RelativePosition.z);
-				ScrollListItems[i].ItemIndex += ((!flag) ? 1 : (-1));
+				ScrollListItems[i].ItemIndex += ((!scrollUp) ? 1 : (-1));
 			}
-			num -= ScrollPanel.ScrollWheelAmount;
+			distanceMoving -= ScrollPanel.ScrollWheelAmount;
 			prevScrollValue.y += ScrollPanel.ScrollWheelAmount * Mathf.Sign(posChange.y);
 		}
 		RebuildScrollAreaContents();
@@ -508,11 +508,11 @@ public class DialogUI_ActiveSkillSelectDialog : DialogUIBase
 			itemToPopulate.NewItemRosette.IsVisible = false;
 		}
 		itemToPopulate.ToolTipData.AbilityData = abilityDefinition;
-		bool flag = abilityDefinition == AbilityAEquipped || abilityDefinition == AbilityBEquipped || abilityDefinition == AbilityCEquipped;
-		itemToPopulate.AbilityName.Text = string.Format("{0} {1}", abilityDefinition.AbilityName, (!flag) ? string.Empty : ("(" + EquippedLocText.GetLocalisedString() + ")"));
+		bool isEquipped = abilityDefinition == AbilityAEquipped || abilityDefinition == AbilityBEquipped || abilityDefinition == AbilityCEquipped;
+		itemToPopulate.AbilityName.Text = string.Format("{0} {1}", abilityDefinition.AbilityName, (!isEquipped) ? string.Empty : ("(" + EquippedLocText.GetLocalisedString() + ")"));
 		itemToPopulate.AbilityNameWithNewRosette.Text = itemToPopulate.AbilityName.Text;
 		itemToPopulate.AbilityType.Text = ActiveAbilityTypeLocText.GetLocalisedString();
-		itemToPopulate.MainPanel.BackgroundSprite = ((!flag) ? NormalAbilityBackingName : EquippedAbilityBackingName);
+		itemToPopulate.MainPanel.BackgroundSprite = ((!isEquipped) ? NormalAbilityBackingName : EquippedAbilityBackingName);
 		itemToPopulate.AbilityIcon.Texture = abilityDefinition.AbilityIcon;
 	}
 }
