@@ -312,7 +312,7 @@ public class MechControllerTests : IDisposable
         player.CleanUp();
         playerCleanedUp = true;
 
-        MatchGrid newGrid = new MatchGrid(6, 6, mech.MechUniqueID);
+        MatchGrid newGrid = new MatchGrid(oldGrid.GridSizeX, oldGrid.GridSizeY, mech.MechUniqueID);
         newGrid.GenerateNewGrid();
         ChainBottomRow(newGrid, MatchGrid.NodeType.Repair, MatchGrid.NodeType.Repair, MatchGrid.NodeType.Repair);
         MatchChain(newGrid);
