@@ -117,9 +117,9 @@ public class MatchGridTests
         Guid enemyID;
         MatchGrid grid = NewBattleGrid(out enemyID);
         NodeType[,] tile = { { NodeType.Energy, NodeType.Coolant }, { NodeType.Ammo, NodeType.Repair } };
-        for (int x = 0; x < 6; x++)
+        for (int x = 0; x < grid.GridSizeX; x++)
         {
-            for (int y = 0; y < 6; y++)
+            for (int y = 0; y < grid.GridSizeY; y++)
             {
                 grid.ChangeNode(x, y, tile[x % 2, y % 2]);
             }
