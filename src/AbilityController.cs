@@ -537,12 +537,12 @@ public class AbilityController
 
 	for (int i = 0; i < SortedAbilities.Count; i++)
 	{
-	    ((IAbilityEffect_Mod_HealthLostOnOverheat)SortedAbilities[i].AbilityLogic).ApplyHealthLostOnOverheatModifiers(owningMechID, AbilityLogicBase.AbilityFunctionPass.MultiplicativePass, subsystemToRepair, ref currentHealthToRestore);
+	    ((IAbilityEffect_Mod_HealthLostOnOverheat)SortedAbilities[i].AbilityLogic).ApplyHealthLostOnOverheatModifiers(owningMechID, AbilityLogicBase.AbilityFunctionPass.AdditivePass, subsystemToRepair, ref currentHealthToRestore);
 	}
 
 	for (int i = 0; i < SortedAbilities.Count; i++)
 	{
-	    ((IAbilityEffect_Mod_HealthLostOnOverheat)SortedAbilities[i].AbilityLogic).ApplyHealthLostOnOverheatModifiers(owningMechID, AbilityLogicBase.AbilityFunctionPass.AdditivePass, subsystemToRepair, ref currentHealthToRestore);
+	    ((IAbilityEffect_Mod_HealthLostOnOverheat)SortedAbilities[i].AbilityLogic).ApplyHealthLostOnOverheatModifiers(owningMechID, AbilityLogicBase.AbilityFunctionPass.MultiplicativePass, subsystemToRepair, ref currentHealthToRestore);
 	}
     }
 

@@ -296,13 +296,13 @@ public class DialogueUIController : MonoBehaviour
                 {
                     DialogueUIShowTopBar.Reset();
                     DialogueUIShowTopBar.Play();
+                    PauseTextTypingForTopBar = true;
                     IsTopBarDown = true;
                 }
                 DialogueUISwitchTween_SingleToTwo.Reset();
                 DialogueUISwitchTween_SingleToTwo.Play();
                 break;
         }
-        PauseTextTypingForTopBar = true;
         PauseTextTyping = true;
     }
     /// <summary>

@@ -80,7 +80,7 @@ public class NodeMatchToolTipData : ToolTipDataBase
 
     public override bool CanActivateToolTip()
     {
-        return TotalNodesInMatch >= CampaignData.CurrentCampaign.CampaignGameSettings.MatchTurnLimit;
+        return TotalNodesInMatch >= CampaignData.CurrentCampaign.CampaignGameSettings.MinNumNodesForMatch;
     }
 
     protected override void OnStartImpl()

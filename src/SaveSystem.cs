@@ -251,6 +251,7 @@ public class SaveSystem
         {
             DateTime startLoadTimer = System.DateTime.UtcNow;
             var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new SaveDataBinder();
             using (var fileStream = File.Open(filePath, FileMode.Open))
             {
                 FileFormat fileContents = (FileFormat)binaryFormatter.Deserialize(fileStream);
@@ -389,6 +390,23 @@ public class SaveSystem
     private bool ValueCanBeSerialisedWhole(Type valueType)
     {
         return (valueType.IsValueType || valueType == typeof(string)) && (!valueType.IsValueType || valueType.IsEnum || valueType.IsPrimitive);
+    }
+
+    // Save files are read back only as the types that SaveObjectToFile writes: the file's header, the dictionary of saved values (and its
+    // string comparer) and the values' enums (primitives and strings are read without asking the binder)
+    private sealed class SaveDataBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        private static readonly Type[] SavedTypes = { typeof(FileFormat), typeof(FileHeader), typeof(Dictionary<string, object>), typeof(KeyValuePair<string, object>), Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]") };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || (!type.IsEnum && !SavedTypes.Contains(type)))
+            {
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in save file: " + typeName);
+            }
+            return type;
+        }
     }
 
     [System.Serializable]

@@ -220,6 +220,8 @@ public class MechControllerTests : IDisposable
         NodeMatchToolTipData toolTip = toolTipObject.AddComponent<NodeMatchToolTipData>();
         EngineLoop.RunFrame();
         MechData mech = player.MechData;
+        // a campaign allowing more matches a turn than this chain has nodes: the tooltip still shows, from the match's minimum length
+        CampaignData.CurrentCampaign.CampaignGameSettings.MatchTurnLimit = 6;
 
         ChainBottomRow(player.MatchGrid, MatchGrid.NodeType.Repair, MatchGrid.NodeType.Repair, MatchGrid.NodeType.Overdrive, MatchGrid.NodeType.MissionResource, MatchGrid.NodeType.Repair);
         string shown = toolTip.GetToolTipString();

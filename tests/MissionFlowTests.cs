@@ -226,6 +226,19 @@ public class MissionFlowTests
     }
 
     [Fact]
+    public void ACommanderTalkingToHimselfWhileTheDialogueStillFadesInGetsHisLineTyped()
+    {
+        StartMission("KAE01_Raiders");
+        RunUntil(() => controller.CurrentFlowNode != null);
+
+        // a self-talk dialogue node taking over from the briefing before its top bar has come down
+        controller.SetActiveMissionUI(MissionFlowController.MissionUIState.DialogueUI_TalkingToSelf);
+        dfButton skip = Find<dfButton>("DialogueUI", "SkipDialogueButton");
+        RunUntil(() => skip.Opacity == 1f, 300);
+        controller.CleanUpMissionOnExit();
+    }
+
+    [Fact]
     public void AMatchOfTwentyNodesInAMissionEarnsItsSteamAchievement()
     {
         StartMission("COL01_Convoy");
